@@ -112,6 +112,8 @@ public class DataController : MonoBehaviour
 	public const int GEAR_NOSTICK = 3;
 	public const int GEAR_AXE = 4;
 	public const int GEAR_MYSTERYMAC = 5;
+	public const int Gender_MALE = 0;
+	public const int Gender_FEMALE = 1;
 	
 	public static RunzeeCostume CostumeSelected;
 	

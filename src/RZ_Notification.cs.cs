@@ -143,7 +143,7 @@ public class RZ_Notification : MonoBehaviour {
 		if (!menuIsActive && !menuIsScrolling) {
 			if (messages != null && messages.Count > 0) {
 				switch (types [0]) {
-					case DataController.NOTIFICATION_TOP_TEXT:
+					case DataController.NOTIFY_TEXT_TOP:
 						Menu = Window_TOP_TEXT_Notification;
 						Menu_Text = Menu.transform.FindChild ("text").GetComponent <Text> ();
 						Menu_Text.text = messages [0];
@@ -159,7 +159,7 @@ public class RZ_Notification : MonoBehaviour {
 						menuIsScrolling = true;
 						auto_close = true;
 						break;
-					case DataController.NOTIFICATION_TOP_STARS:
+					case DataController.NOTIFY_COUNTER_STARS:
 						Menu = Window_TOP_STARS_Notification;
 						Menu_Text = Menu.transform.FindChild ("text").GetComponent <Text> ();
 						Menu_Text.text = messages [0];
@@ -174,7 +174,7 @@ public class RZ_Notification : MonoBehaviour {
 						menuIsScrolling = true;
 						auto_close = true;
 						break;
-					case DataController.NOTIFICATION_TOP_TRAIL:
+					case DataController.NOTIFY_COUNTER_TRAILS:
 						Menu = Window_TOP_TRAILS_Notification;
 						Menu_Text = Menu.transform.FindChild ("text").GetComponent <Text> ();
 						Menu_Text.text = messages [0];
@@ -190,7 +190,7 @@ public class RZ_Notification : MonoBehaviour {
 						auto_close = true;
 						break;
 
-					case DataController.NOTIFICATION_CENTER_ERROR:
+					case DataController.NOTIFY_ERROR_CENTER:
 						Menu = Window_CENTER_ERROR_Notification;
 						Menu_Text = Menu.transform.FindChild ("text").GetComponent <Text> ();
 						Menu_Text.text = messages [0];
@@ -211,9 +211,9 @@ public class RZ_Notification : MonoBehaviour {
 						menuIsScrolling = true;
 						break;
 				
-					case DataController.NOTIFICATION_CENTER_YESNO_get_outta_town:
-					case DataController.NOTIFICATION_CENTER_YESNO_sign_out:
-					case DataController.NOTIFICATION_CENTER_YESNO_quit:
+					case DataController.NOTIFY_YESNO_STOPRUN:
+					case DataController.NOTIFY_YESNO_LOGOUT:
+					case DataController.NOTIFY_YESNO_EXITAPP:
 						Menu = Window_CENTER_YESNO_Notification;
 						Menu_Text = Menu.transform.FindChild ("text").GetComponent <Text> ();
 						Menu_Text.text = messages [0];
@@ -263,13 +263,13 @@ public class RZ_Notification : MonoBehaviour {
 			// Runs at the start of the close, while types[0] is still this prompt; DoneWithMessage
 			// pops it later.
 			switch (types [0]) {
-			case DataController.NOTIFICATION_CENTER_YESNO_get_outta_town:
-				DataController.torvonoEngine.EndTheStage (DataController.GAMESTATE_CASHIN);
+			case DataController.NOTIFY_YESNO_STOPRUN:
+				DataController.torvonoEngine.EndTheStage (DataController.END_CONDITION_STOPRUN);
 				break;
-			case DataController.NOTIFICATION_CENTER_YESNO_sign_out:
+			case DataController.NOTIFY_YESNO_LOGOUT:
 				DataController.stageControl.ZalverenAccountLogoff ();
 				break;
-			case DataController.NOTIFICATION_CENTER_YESNO_quit:
+			case DataController.NOTIFY_YESNO_EXITAPP:
 				Application.Quit ();
 				break;
 			default:
@@ -292,9 +292,9 @@ public class RZ_Notification : MonoBehaviour {
 		if (menuIsScrolling) {
 			if (Menu != null) {
 				switch (types [0]) {
-					case DataController.NOTIFICATION_TOP_TEXT:
-					case DataController.NOTIFICATION_TOP_STARS:
-					case DataController.NOTIFICATION_TOP_TRAIL:
+					case DataController.NOTIFY_TEXT_TOP:
+					case DataController.NOTIFY_COUNTER_STARS:
+					case DataController.NOTIFY_COUNTER_TRAILS:
 					
 						if (menuIsActive) {
 							if (Time.unscaledTime - menu_timeStart < menu_timeLength) {
@@ -324,10 +324,10 @@ public class RZ_Notification : MonoBehaviour {
 							}
 						}
 						break;	
-					case DataController.NOTIFICATION_CENTER_ERROR:
-					case DataController.NOTIFICATION_CENTER_YESNO_get_outta_town:
-					case DataController.NOTIFICATION_CENTER_YESNO_sign_out:
-					case DataController.NOTIFICATION_CENTER_YESNO_quit:
+					case DataController.NOTIFY_ERROR_CENTER:
+					case DataController.NOTIFY_YESNO_STOPRUN:
+					case DataController.NOTIFY_YESNO_LOGOUT:
+					case DataController.NOTIFY_YESNO_EXITAPP:
 						if (menuIsActive) {
 							if (Time.unscaledTime - menu_timeStart < menu_timeLength) {
 								Vector3 startScale = menu_startScale;

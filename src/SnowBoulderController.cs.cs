@@ -32,7 +32,7 @@ public class SnowBoulderController : MonoBehaviour {
 		if (distanceFromPlayer < 0f) {
 			distanceFromPlayer = 0f;
 		}
-		shadowMaxSize = (boulderType == DataController.ENEMY_SNOW_BOULDER_X_BIG ? 4 : 2);
+		shadowMaxSize = (boulderType == DataController.TYPE_BOULDER_LARGE ? 4 : 2);
 	}
 	
 	// Update is called once per frame

@@ -1,0 +1,38 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+// Runs the host (the engine's part) as its own process, the way a player starts the game, and returns what it prints.
+public static class HostRun
+{
+	public static string TempPrefs ()
+	{
+		return Path.Combine (Path.GetTempPath (), "prefs-" + Guid.NewGuid ().ToString ("N") + ".json");
+	}
+
+	public static string Run (string commands, string prefsFile = null, int seed = 1, string apiBase = null)
+	{
+		var info = new ProcessStartInfo ("dotnet", "\"" + Path.Combine (AppContext.BaseDirectory, "Host.dll") + "\"") {
+			RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
+		};
+		info.Environment ["PREFS_FILE"] = prefsFile ?? TempPrefs ();
+		info.Environment ["RANDOM_SEED"] = seed.ToString ();
+		if (apiBase != null)
+			info.Environment ["API_BASE"] = apiBase;
+		using (var p = Process.Start (info)) {
+			var err = p.StandardError.ReadToEndAsync ();
+			var output = p.StandardOutput.ReadToEndAsync ();
+			try {
+				p.StandardInput.Write (commands.Replace ("\r", "") + "\nquit\n");
+				p.StandardInput.Close ();
+			} catch (IOException) {
+				// the game quit before reading every command
+			}
+			if (!p.WaitForExit (300000)) {
+				p.Kill (true);
+				throw new TimeoutException ("host did not end:\n" + output.Result);
+			}
+			return output.Result + err.Result;
+		}
+	}
+}
