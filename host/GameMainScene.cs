@@ -32,11 +32,10 @@ namespace Host
 			Notifications(Obj("Notifications", null, typeof(RZ_Notification)).transform);
 			Track();
 			Screens(te);
-			if (System.Environment.GetEnvironmentVariable("PROBE") != null) Obj("Probe", null, typeof(DebugProbe));
 		}
 
-		// Layer 9 with a rigidbody and a 1x2x1 box standing on its feet; the ground (layer 8) under the three
-		// lanes, wide and long enough to stay under the runner; a start line that scrolls away.
+		// The runner: layer 9, a rigidbody and a 1x2x1 box standing on its feet. The ground it lands on (layer 8,
+		// solid) lies under the three lanes; a pit switches 8/9 collisions off. A start line scrolls away.
 		static void Runner(GameObject player)
 		{
 			player.layer = 9;
@@ -77,6 +76,8 @@ namespace Host
 			fr.stageMaterial = new Material[6];
 			for (int i = 0; i < fr.stageMaterial.Length; i++)
 				fr.stageMaterial[i] = new Material { name = "Stage" + i };
+			// A row stays where it spawns: what it holds scrolls itself (ScrollToCamera) at the run's speed, in step
+			// with the tile map; a row that moved as well would carry its objects at twice that speed.
 			GameObject row = Obj("Row", null, typeof(AutoDestroyRow));
 			fr.rowObject = EngineHost.MakePrefab(row);
 			fr.shadowObject = Shadow("Shadow");
@@ -118,7 +119,9 @@ namespace Host
 			pu.powerupObject = new[] { Battery("Battery_SMALL"), Battery("Battery_REG"), Battery("Battery_LARGE"), EngineHost.MakePrefab(star) };
 			pu.shadowObject = Shadow("PowerupShadow");
 			// The blast cap's sweep: runs up its lane ahead of the runner, taking what its box touches.
-			GameObject blast = Obj("BlastCapCollider", null, typeof(ScrollBlastAwayFromCamera), typeof(BoxCollider));
+			// A kinematic body makes its box meet the pins' and obstacles' trigger boxes.
+			GameObject blast = Obj("BlastCapCollider", null, typeof(ScrollBlastAwayFromCamera), typeof(Rigidbody), typeof(BoxCollider));
+			blast.GetComponent<Rigidbody>().isKinematic = true;
 			Box(blast, 1.8f, 8f, 3f, 0f);
 			pu.blastCapCollider = EngineHost.MakePrefab(blast);
 
@@ -176,8 +179,9 @@ namespace Host
 			GameObject go = Scroller("Poo", "Poop", typeof(ObstacleSmack), typeof(MeshRenderer));
 			go.GetComponent<ObstacleSmack>().ParticleBurstUse = new[] { ObstacleSmack.BURST_POOP };
 			Box(go, 1.4f, 0.6f, 1f, 0f);
-			Obj("Flies", go.transform, typeof(SwarmCenter)).GetComponent<SwarmCenter>().speed = 180f;
-			go.transform.GetChild(0).localPosition = new Vector3(0f, 1f, 0f);
+			GameObject flies = Obj("Flies", go.transform, typeof(SwarmCenter));
+			flies.GetComponent<SwarmCenter>().speed = 180f;
+			flies.transform.localPosition = new Vector3(0f, 1f, 0f);
 			return EngineHost.MakePrefab(go);
 		}
 
@@ -192,8 +196,9 @@ namespace Host
 		// running after a hit, with its own cry); it jumps where it meets a JumpTrigger.
 		static GameObject Beast(string name)
 		{
-			GameObject go = Scroller(name, "Stampede", typeof(ObstacleSmack), typeof(AudioSource), typeof(Animator), typeof(AnimTriggers));
+			GameObject go = Scroller(name, "Stampede", typeof(ObstacleSmack), typeof(AudioSource), typeof(Animator), typeof(AnimTriggers), typeof(Rigidbody));
 			go.GetComponent<ObstacleSmack>().ParticleBurstUse = new[] { ObstacleSmack.BURST_STRAW };
+			go.GetComponent<Rigidbody>().isKinematic = true;
 			Box(go, 1.6f, 2f, 1.6f, 0f);
 			return EngineHost.MakePrefab(go);
 		}
@@ -264,7 +269,7 @@ namespace Host
 					for (int k = 0; k < 3; k++)
 						Obj("Butterfly_" + k, swarm.transform, typeof(MeshRenderer), typeof(Hover)).transform.localPosition = new Vector3(k, 2f, 0f);
 				} else if (n.EndsWith("Stampede")) {
-					// The animals come from the lane side of the road and jump where they leave the field.
+					// Launches an animal across the road; the animal jumps where it meets the road's edge (JumpTrigger).
 					Add(go, typeof(StampedeController));
 					GameObject jump = Obj("JumpTrigger", t, typeof(BoxCollider));
 					Box(jump, 1f, 1f, 3f, 0f);
@@ -399,6 +404,7 @@ namespace Host
 			Label(te.EndBackToMap, "Back to Map");
 			Label(te.TUT_ButtonOKAY, "Okay");
 			te.fps_counter.text = string.Empty;
+			te.ScoreText.text = "0";
 			// Bar ranges: battery in percent, sub-stage progress in patterns, multiplier seconds.
 			te.BatteryLevel.maxValue = 100f;
 			te.SubStageProgress.maxValue = 100f;
@@ -413,17 +419,6 @@ namespace Host
 		static void Label(object button, string text)
 		{
 			Go(button).GetComponentInChildren<Text>().text = text;
-		}
-	}
-}
-namespace Host {
-	public class DebugProbe : UnityEngine.MonoBehaviour {
-		float next;
-		void Update() {
-			if (UnityEngine.Time.unscaledTime < next) return;
-			next = UnityEngine.Time.unscaledTime + float.Parse(System.Environment.GetEnvironmentVariable("PROBE") ?? "1", System.Globalization.CultureInfo.InvariantCulture);
-			var p = UnityEngine.GameObject.Find("Player");
-			System.Console.WriteLine($"[probe] t={UnityEngine.Time.time:F2} pos={p?.transform.position.x:F2},{p?.transform.position.y:F2},{p?.transform.position.z:F2} loc={PlayerController.location} ground={PlayerController.onGround} score={TorvonoEngine.score} bat={DataController.BatteryCharge:F1} pc={DataController.PatternCount} sub={DataController.CurrentSubLevel} speed={TorvonoEngine.speed.z:F1} paused={DataController.isPaused} objs={UnityEngine.Object.FindObjectsOfType<UnityEngine.GameObject>().Length} row16={FieldRenderer.GetMapTile(0,16)}{(FieldRenderer.GetMapObject(0,16)?"X":"")},{FieldRenderer.GetMapTile(1,16)}{(FieldRenderer.GetMapObject(1,16)?"X":"")},{FieldRenderer.GetMapTile(2,16)}{(FieldRenderer.GetMapObject(2,16)?"X":"")} scroll={FieldRenderer.scroll:F1}");
 		}
 	}
 }

@@ -15,19 +15,18 @@ namespace Host
 		public static void Build()
 		{
 			Obj("Main Camera", null, typeof(Camera)).tag = "MainCamera";
-			Audio();
-			Obj("Notifications", null, typeof(RZ_Notification));
-			Notifications(GameObject.Find("Notifications").transform);
+			GameObject audio = Audio();
+			Notifications(Obj("Notifications", null, typeof(RZ_Notification)).transform);
 			Obj("MenuController", null, typeof(MenuController));
 			Player();
 
 			StageController sc = Obj("StageController", null, typeof(StageController)).GetComponent<StageController>();
 			sc.Handler_menu_timeLength = 0.3f;
-			sc.soundPlayer = GameObject.Find("Audio").GetComponent<SoundPlayer_StageMap>();
-			sc.StageSelectMusic = GameObject.Find("StageSelectMusic").GetComponent<AudioSource>();
+			sc.soundPlayer = audio.GetComponent<SoundPlayer_StageMap>();
+			sc.StageSelectMusic = Child(audio.transform, "StageSelectMusic").GetComponent<AudioSource>();
 			Map(sc);
 			Transform canvas = Obj("Canvas").transform;
-			Prebuilt(sc, canvas);
+			Prebuilt(sc);
 			Fill(sc, canvas, new Dictionary<string, int> {
 				{ "GearEquippedSprites", 12 }, { "GearUI_BTN_Icons", 6 }, { "StarShop_Gear_Sprites", 12 }, { "background_Stars", 3 },
 				{ "StarShop_Costume_BTN_PlayerCostumeMale", 6 }, { "StarShop_Costume_BTN_PlayerCostumeFemale", 3 } });
@@ -35,20 +34,20 @@ namespace Host
 		}
 
 		// "Audio": the map's sounds, with the purchase sound found by name.
-		static void Audio()
+		static GameObject Audio()
 		{
 			GameObject audio = Obj("Audio", null, typeof(SoundPlayer_StageMap));
 			Fill(audio.GetComponent<SoundPlayer_StageMap>(), audio.transform);
 			Obj("Purchase_ching", audio.transform, typeof(AudioSource));
 			Obj("StageSelectMusic", audio.transform, typeof(AudioSource));
+			return audio;
 		}
 
 		// The windows RZ_Notification finds by name under itself.
 		static void Notifications(Transform n)
 		{
 			Off(Obj("Blackfade_WALL", n, typeof(Image)));
-			Off(Obj("Top_Notification", n));
-			Obj("text", Child(n, "Top_Notification").transform, typeof(Text));
+			Off(Obj("text", Obj("Top_Notification", n).transform, typeof(Text)).transform.parent);
 			GameObject error = Obj("Center_ERROR_Notification", n);
 			Obj("text", error.transform, typeof(Text));
 			Obj("Button", error.transform, typeof(Button)).GetComponentInChildren<Text>().text = "OK";
@@ -128,7 +127,7 @@ namespace Host
 		}
 
 		// Objects the code reaches by child index or by type below them, made before Fill so it keeps them.
-		static void Prebuilt(StageController sc, Transform canvas)
+		static void Prebuilt(StageController sc)
 		{
 			sc.StarShop_Gear_BTN_GearItem = new Button[6];
 			for (int i = 0; i < 6; i++) {

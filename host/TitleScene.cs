@@ -15,7 +15,7 @@ namespace Host
 			cam.tag = "MainCamera";
 
 			// The costume meshes the shop and the player switch between (indexed by a costume's model id, 0 to 4).
-			DataController data = (DataController)Obj("DataController", null, typeof(DataController)).GetComponent<DataController>();
+			DataController data = Obj("DataController", null, typeof(DataController)).GetComponent<DataController>();
 			Fill(data, data.transform, new Dictionary<string, int> { { "CostumeMesh", 5 } });
 			foreach (SkinnedMeshRenderer r in data.CostumeMesh)
 				r.sharedMesh = new Mesh { name = r.name };
@@ -27,7 +27,6 @@ namespace Host
 			pre.title_texTapToPlay = Label("title_texTapToPlay", "Tap to Play");
 			Fill(pre, canvas);
 			Add(pre.title_btn_continue.gameObject, typeof(AudioSource));
-			pre.title_txt_versionNum.text = "v1.0";
 			pre.btn_Accept.GetComponentInChildren<Text>().text = "Accept";
 			pre.btn_Male.GetComponentInChildren<Text>().text = "Male";
 			pre.btn_Female.GetComponentInChildren<Text>().text = "Female";

@@ -217,7 +217,12 @@ public class CostumeRotateTests
 		Host.Program.Command("release StarShop_Costume_BTN_RotateLeft");
 		float turned = preview.rotation.eulerAngles.y;
 		Host.Program.Command("wait 1");
+		float after = preview.rotation.eulerAngles.y;
+		// Leave no kept objects behind for other tests in this process.
+		foreach (string kept in new[] { "Player", "DataController", "EventSystem" })
+			Object.Destroy(GameObject.Find(kept));
+		EngineHost.Step(1f / 30f);
 		Assert.InRange((turned - before + 360f) % 360f, 80f, 140f);
-		Assert.Equal(turned, preview.rotation.eulerAngles.y, 2);
+		Assert.Equal(turned, after, 2);
 	}
 }
