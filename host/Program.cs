@@ -127,6 +127,8 @@ namespace Host
 			for (float t = 0; go == null && t < FindWait && !EngineHost.QuitRequested; t += Step) {
 				EngineHost.Step(Step);
 				go = GameObject.Find(name);
+				if (go != null)
+					Run(Settle);	// it has just appeared: let its window finish opening, as a player would
 			}
 			return go;
 		}

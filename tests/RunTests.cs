@@ -81,8 +81,9 @@ public class RunTests
 	[Fact]
 	public void Job16_EmptyBatteryOffersAContinueThatRunsOutAfterFiveSeconds()
 	{
-		// In the left lane the runner misses the batteries of the center lane; it drains in 120 s.
-		string[] s = Screens(HostRun.Run(Play + "wait 4\naxis Horizontal -1\naxis Horizontal 0\nwait 110\n" + Repeat("show\nwait 1\n", 14)
+		// In the left lane the runner misses the batteries of the center lane; it drains in about 120 s. The screen is
+		// listed every second from 110 s on; the offer stays 5 s.
+		string[] s = Screens(HostRun.Run(Play + "wait 4\naxis Horizontal -1\naxis Horizontal 0\nwait 110\n" + Repeat("show\nwait 1\n", 40)
 			+ "wait 6\nshow", Save()));
 		string offer = s.FirstOrDefault(x => x.Contains("text ContinueWithStar_txt_Cost: 1"));
 		Assert.NotNull(offer);
@@ -94,7 +95,7 @@ public class RunTests
 	[Fact]
 	public void Job16_WatchingTheAdRefillsTheBattery()
 	{
-		string o = HostRun.Run(Play + "wait 4\naxis Horizontal -1\naxis Horizontal 0\nwait 110\n" + Repeat("click ContinueWithAd_btn_WatchAd\n", 8)
+		string o = HostRun.Run(Play + "wait 4\naxis Horizontal -1\naxis Horizontal 0\nwait 110\n" + Repeat("click ContinueWithAd_btn_WatchAd\n", 16)
 			+ "show", Save());
 		string[] s = Screens(o);
 		Assert.Contains("Advertisement.Show: rewardedVideo", o);
