@@ -15,7 +15,8 @@ public static class HostRun
 		var info = new ProcessStartInfo ("dotnet", "\"" + Path.Combine (AppContext.BaseDirectory, "Host.dll") + "\"") {
 			RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
 		};
-		info.Environment ["PREFS_FILE"] = prefsFile ?? TempPrefs ();
+		string prefs = prefsFile ?? TempPrefs ();
+		info.Environment ["PREFS_FILE"] = prefs;
 		info.Environment ["RANDOM_SEED"] = seed.ToString ();
 		if (apiBase != null)
 			info.Environment ["API_BASE"] = apiBase;
@@ -32,6 +33,8 @@ public static class HostRun
 				p.Kill (true);
 				throw new TimeoutException ("host did not end:\n" + output.Result);
 			}
+			if (prefsFile == null)
+				File.Delete (prefs);
 			return output.Result + err.Result;
 		}
 	}
