@@ -7,11 +7,6 @@ public class JSONArray
 {
 	internal readonly JArray arr;
 
-	public JSONArray()
-	{
-		arr = new JArray();
-	}
-
 	internal JSONArray(JArray a)
 	{
 		arr = a;

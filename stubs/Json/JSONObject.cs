@@ -43,11 +43,6 @@ public class JSONObject
 		return obj[key] != null;
 	}
 
-	public int length()
-	{
-		return obj.Count;
-	}
-
 	public JSONObject getJSONObject(string key)
 	{
 		JToken t = obj[key];
@@ -80,11 +75,6 @@ public class JSONObject
 	public int optInt(string key)
 	{
 		return (int)optLong(key);
-	}
-
-	public long getLong(string key)
-	{
-		return optLong(key);
 	}
 
 	public long optLong(string key)

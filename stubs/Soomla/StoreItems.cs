@@ -7,7 +7,6 @@ namespace Soomla.Store
 {
 	public interface IStoreAssets
 	{
-		int GetVersion();
 		VirtualCurrency[] GetCurrencies();
 		VirtualGood[] GetGoods();
 		VirtualCurrencyPack[] GetCurrencyPacks();
@@ -34,10 +33,8 @@ namespace Soomla.Store
 
 	public abstract class VirtualItem
 	{
-		public string Name;
-		public string Description;
 		public string ItemId;
-		protected VirtualItem(string name, string description, string itemId) { Name = name; Description = description; ItemId = itemId; }
+		protected VirtualItem(string name, string description, string itemId) { ItemId = itemId; }
 		public int GetBalance() { return StoreInventory.GetItemBalance(ItemId); }
 		public void Give(int amount) { StoreInventory.GiveItem(ItemId, amount); }
 		public void Take(int amount) { StoreInventory.TakeItem(ItemId, amount); }

@@ -6,7 +6,6 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static string loadedLevelName { get { return Engine.loadedName; } }
-		public static int loadedLevel { get { return Engine.loadedIndex; } }
 		public static bool isEditor { get { return false; } }
 		public static int targetFrameRate { get; set; } = -1;
 

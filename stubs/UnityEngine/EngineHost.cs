@@ -72,7 +72,7 @@ namespace UnityEngine
 		internal static readonly List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
 		internal static HashSet<string> pendingGui = new HashSet<string>(), gui = new HashSet<string>();
 		internal static string pendingLoad, loadedName = "";
-		internal static int loadedIndex = -1, quiet, frame;
+		internal static int quiet, frame;
 		internal static bool building, inFrame, loading;
 		static float fixedAcc;
 		static readonly HashSet<string> reported = new HashSet<string>();
@@ -287,7 +287,6 @@ namespace UnityEngine
 				if (!go.destroyed && go.tr.parentTr == null && !go.keep) Kill(go);
 			Compact();
 			loadedName = name;
-			loadedIndex = idx;
 			building = true;
 			try { scenes[idx].Value(); }
 			catch (Exception e) { Report(e); }

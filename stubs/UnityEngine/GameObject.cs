@@ -13,7 +13,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -34,7 +33,6 @@ namespace UnityEngine
 				return true;
 			}
 		}
-		internal GameObject Root { get { Transform t = tr; while (t.parentTr != null) t = t.parentTr; return t.go; } }
 
 		public void SetActive(bool value)
 		{

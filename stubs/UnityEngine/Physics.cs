@@ -69,10 +69,10 @@ namespace UnityEngine
 							newContacts.Add((p.Item1, p.Item2));
 							if (contacts.Contains((p.Item1, p.Item2))) continue;
 							var hit = new Collision();
-							hit.gameObject = p.Item2.go; hit.collider = p.Item2;
+							hit.gameObject = p.Item2.go;
 							Engine.Send(p.Item1, rb, cb => cb.OnCollisionEnter, hit);
 							hit = new Collision();
-							hit.gameObject = rb.go; hit.collider = p.Item1;
+							hit.gameObject = rb.go;
 							Engine.Send(p.Item2, p.Item3, cb => cb.OnCollisionEnter, hit);
 						}
 					}
@@ -163,6 +163,5 @@ namespace UnityEngine
 	public class Collision
 	{
 		public GameObject gameObject;
-		public Collider collider;
 	}
 }

@@ -33,11 +33,8 @@ namespace UnityEngine
 			return h;
 		}
 		public void SetBool(string name, bool value) { Params[name] = value ? 1f : 0f; }
-		public bool GetBool(string name) { float v; return Params.TryGetValue(name, out v) && v != 0f; }
 		public void SetFloat(string name, float value) { Params[name] = value; }
-		public float GetFloat(string name) { float v; Params.TryGetValue(name, out v); return v; }
 		public void SetInteger(string name, int value) { Params[name] = value; }
-		public int GetInteger(string name) { return (int)GetFloat(name); }
 		public void SetLayerWeight(int layer, float weight)
 		{
 			if (layer < 0 || layer >= layerCount) { Debug.LogError("Invalid Layer Index '" + layer + "'"); return; }

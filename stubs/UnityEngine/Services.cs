@@ -1,5 +1,5 @@
 // Stand-in for Unity's Handheld, immediate-mode GUI, Analytics and Advertisements APIs (Unity engine, not rebuilt):
-// nothing is shown; vibration, analytics events and ad views are reported on standard output.
+// nothing is shown; vibration, GUI button clicks, analytics events and ad views are reported on standard output.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,8 +13,13 @@ namespace UnityEngine
 
 	public static class GUI
 	{
-		// True when the host clicked a button with this label for this frame.
-		public static bool Button(Rect position, string text) { return EngineHost.ConsumeGuiClick(text); }
+		// True when the host clicked a button with this label for this frame; the click is reported.
+		public static bool Button(Rect position, string text)
+		{
+			if (!EngineHost.ConsumeGuiClick(text)) return false;
+			Console.WriteLine("GUI.Button: " + text);
+			return true;
+		}
 	}
 }
 
