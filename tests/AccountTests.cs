@@ -71,14 +71,6 @@ public class AccountTests : IClassFixture<AccountServer>
 		this.server = server;
 	}
 
-	static string Save(int stars = 0, int stages = 1)
-	{
-		string path = HostRun.TempPrefs();
-		File.WriteAllText(path, "{ \"HasData\": 1, \"Gender\": 0, \"CompletedIntro\": 1, \"ControlType\": 1, \"soomla.balance.id_currency_star\": \"" + stars
-			+ "\", \"soomla.kv.e_StagesUnlocked\": \"" + stages + "\" }");
-		return path;
-	}
-
 	const string ToMap = "click title_btn_continue\nwait 1\n";
 
 	static string SignUp(string name, string prompt)
@@ -104,7 +96,7 @@ public class AccountTests : IClassFixture<AccountServer>
 			+ "type ZalverenAccountSignup_InputPassword secret\ntype ZalverenAccountSignup_InputEmail a@mail.example\n"
 			+ "type ZalverenAccountSignup_InputConfirmEmail b@mail.example\nclick ZalverenAccountSignup_btnCreate\nshow\nclick Button\n"
 			+ "type ZalverenAccountSignup_InputConfirmEmail a@mail.example\nclick ZalverenAccountSignup_btnCreate\nwait 1\nshow\nclick Button\nwait 1\nshow\n"
-			+ "click btn_mainBack\nclick btn_Shortcut_Gear\nclick StarShop_Gear_BTN_GearItem_1\nclick StarShop_Gear_BTN_BuyGear\nwait 1\nshow", Save(stars: 40));
+			+ "click btn_mainBack\nclick btn_Shortcut_Gear\nclick StarShop_Gear_BTN_GearItem_1\nclick StarShop_Gear_BTN_BuyGear\nwait 1\nshow", HostRun.Save(stars: 40));
 		Assert.Contains("text text: Please type in a Username.", a[0]);
 		Assert.Contains("text text: The email addresses do not match.", a[1]);
 		Assert.Contains("text text: Account created for " + name, a[2]);
@@ -116,7 +108,7 @@ public class AccountTests : IClassFixture<AccountServer>
 		string login = "click btn_Menu\nclick btn_Login\ntype ZalverenAccountLogin_InputUsername " + name + "\n";
 		string[] b = Screens(ToMap + login + "type ZalverenAccountLogin_InputPassword wrong\nclick ZalverenAccountLogin_btnLogin\nwait 1\nshow\n"
 			+ "click Button\ntype ZalverenAccountLogin_InputPassword secret\nclick ZalverenAccountLogin_btnLogin\nwait 1\nshow\nwait 5\n"
-			+ "click btn_Logoff\nshow\nclick Button_YES\nwait 1\nshow", Save());
+			+ "click btn_Logoff\nshow\nclick Button_YES\nwait 1\nshow", HostRun.Save());
 		Assert.Contains("text text: Invalid username or password", b[0]);
 		Assert.Contains("text text_starCount_main: 15", b[1]);
 		Assert.Contains("text text: Local data will be removed", b[2]);
@@ -136,7 +128,7 @@ public class AccountTests : IClassFixture<AccountServer>
 		string[] s = Screens(ToMap + SignUp(name, "click btn_Menu\nclick btn_Leaderboard\n") + "click btn_mainBack\nclick playButton\nwait 10\n"
 			+ "click btn_Menu\nclick btn_ExitToMap\nclick Button_YES\nwait 2\nshow\nclick btn_EndFirstNext\nclick EndBackToMap\nwait 2\n"
 			+ "click btn_Menu\nclick btn_Leaderboard\nwait 1\nshow\nclick Leaderboard_btn_Monthly\nclick Leaderboard_btn_nextStage\nshow\n"
-			+ "click Leaderboard_btn_prevStage\nshow", Save(stages: 2));
+			+ "click Leaderboard_btn_prevStage\nshow", HostRun.Save(stages: 2));
 		string score = s[0].Split("text EndScore: ")[1].Split('\n')[0];
 		Assert.Contains("text EndPreviousScoreText: 0", s[0]);
 		Assert.Contains("text EndBestScoreText: " + score, s[0]);

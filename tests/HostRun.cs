@@ -10,6 +10,15 @@ public static class HostRun
 		return Path.Combine (Path.GetTempPath (), "prefs-" + Guid.NewGuid ().ToString ("N") + ".json");
 	}
 
+	// The save file of a returning player: gender, intro and controls chosen; optionally stars and unlocked stages.
+	public static string Save (int stars = 0, int stages = 1)
+	{
+		string path = TempPrefs ();
+		File.WriteAllText (path, "{ \"HasData\": 1, \"Gender\": 0, \"CompletedIntro\": 1, \"ControlType\": 1, \"soomla.balance.id_currency_star\": \""
+			+ stars + "\", \"soomla.kv.e_StagesUnlocked\": \"" + stages + "\" }");
+		return path;
+	}
+
 	public static string Run (string commands, string prefsFile = null, int seed = 1, string apiBase = null)
 	{
 		var info = new ProcessStartInfo ("dotnet", "\"" + Path.Combine (AppContext.BaseDirectory, "Host.dll") + "\"") {

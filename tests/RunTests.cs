@@ -11,15 +11,6 @@ using Xunit;
 // stepped by the host's own loop. With a fixed seed the runs repeat exactly.
 public class RunTests
 {
-	// A returning player: gender and controls chosen, intro seen; optionally stars and stages.
-	public static string Save(int stars = 0, int stages = 1)
-	{
-		string path = HostRun.TempPrefs();
-		File.WriteAllText(path, "{ \"HasData\": 1, \"Gender\": 0, \"CompletedIntro\": 1, \"ControlType\": 1, \"soomla.balance.id_currency_star\": \""
-			+ stars + "\", \"soomla.kv.e_StagesUnlocked\": \"" + stages + "\" }");
-		return path;
-	}
-
 	// From the title through the stage map's play button into a run of stage 1.
 	const string Play = "click title_btn_continue\nwait 1\nclick playButton\n";
 
@@ -60,7 +51,7 @@ public class RunTests
 	public void Job14_PinsScoreAndTheStarGivesAStarAndTheNextSubLevel()
 	{
 		// Holding jump, the runner hops over most obstacles and reaches the star at the end of sub-level 1.
-		string[] s = Screens(HostRun.Run(Play + "axis Vertical 1\nwait 30\nshow\nwait 110\n" + Repeat("wait 3\nshow\n", 30), Save()));
+		string[] s = Screens(HostRun.Run(Play + "axis Vertical 1\nwait 30\nshow\nwait 110\n" + Repeat("wait 3\nshow\n", 30), HostRun.Save()));
 		Assert.NotEqual("0", s[0].Split('\n').First(l => l.StartsWith("text ScoreText: ")).Substring(16));
 		string star = s.FirstOrDefault(x => x.Contains("text text: x 1"));
 		Assert.NotNull(star);
@@ -71,7 +62,7 @@ public class RunTests
 	[Fact]
 	public void Job15_ObstaclesSmackTheRunnerAndAPitEndsTheRun()
 	{
-		string o = HostRun.Run(Play + "axis Vertical 1\nwait 300\nshow", Save());
+		string o = HostRun.Run(Play + "axis Vertical 1\nwait 300\nshow", HostRun.Save());
 		string[] s = Screens(o);
 		Assert.Contains("Analytics.CustomEvent: HitObstacle5Secs", o);
 		Assert.Contains("Handheld.Vibrate", o);
@@ -84,7 +75,7 @@ public class RunTests
 		// In the left lane the runner misses the batteries of the center lane; it drains in about 120 s. The screen is
 		// listed every second from 110 s on; the offer stays 5 s.
 		string[] s = Screens(HostRun.Run(Play + "wait 4\naxis Horizontal -1\naxis Horizontal 0\nwait 110\n" + Repeat("show\nwait 1\n", 40)
-			+ "wait 6\nshow", Save()));
+			+ "wait 6\nshow", HostRun.Save()));
 		string offer = s.FirstOrDefault(x => x.Contains("text ContinueWithStar_txt_Cost: 1"));
 		Assert.NotNull(offer);
 		Assert.Contains("button ContinueWithStar_btn_UseStar (not interactable)", offer);
@@ -96,7 +87,7 @@ public class RunTests
 	public void Job16_WatchingTheAdRefillsTheBattery()
 	{
 		string o = HostRun.Run(Play + "wait 4\naxis Horizontal -1\naxis Horizontal 0\nwait 110\n" + Repeat("click ContinueWithAd_btn_WatchAd\n", 16)
-			+ "show", Save());
+			+ "show", HostRun.Save());
 		string[] s = Screens(o);
 		Assert.Contains("Advertisement.Show: rewardedVideo", o);
 		Assert.InRange(Slider(s[0], "BatteryLevel"), 60f, 100f);
@@ -109,7 +100,7 @@ public class RunTests
 		string[] s = Screens(HostRun.Run(Play + "wait 2\nclick btn_Menu\nshow\nclick btn_Options\nclick btn_OptGame\nshow\nclick btn_gameVibrate\nshow\n"
 			+ "click btn_gameBack\nclick btn_OptBack\nclick btn_Resume\nshow\nkey Escape\nshow\nclick btn_Resume\nsuspend\nshow\n"
 			+ "click btn_ExitToMap\nshow\nclick Button_YES\nshow\nwait 3\nclick btn_EndFirstNext\nshow\nclick EndRetry\nwait 1\nshow\n"
-			+ "click btn_Menu\nclick btn_ExitToMap\nwait 4\nclick Button_YES\nwait 3\nclick btn_EndFirstNext\nclick EndBackToMap\nwait 1\nshow", Save()));
+			+ "click btn_Menu\nclick btn_ExitToMap\nwait 4\nclick Button_YES\nwait 3\nclick btn_EndFirstNext\nclick EndBackToMap\nwait 1\nshow", HostRun.Save()));
 		Assert.Contains("button btn_Resume: Resume", s[0]);
 		Assert.Contains("button btn_ExitToMap: Exit to Map", s[0]);
 		Assert.Contains("button btn_gameVibrate: Vibrate: <color=#00FF00>ON</color>", s[1]);
@@ -134,7 +125,7 @@ public class RunTests
 	[Fact]
 	public void Job17_RetryAfterAPitFallStartsANewRun()
 	{
-		string o = HostRun.Run(Play + "axis Vertical 1\nwait 300\naxis Vertical 0\nclick btn_EndFirstNext\nclick EndRetry\nwait 1\nshow\nwait 10\nshow", Save());
+		string o = HostRun.Run(Play + "axis Vertical 1\nwait 300\naxis Vertical 0\nclick btn_EndFirstNext\nclick EndRetry\nwait 1\nshow\nwait 10\nshow", HostRun.Save());
 		string[] s = Screens(o);
 		Assert.Contains("StageFail {ReasonID=103}", o);
 		Assert.Contains("text StageLabel: Forest", s[0]);
@@ -145,7 +136,7 @@ public class RunTests
 	[Fact]
 	public void Job18_LifetimeStatsAreKeptAndSaved()
 	{
-		string prefs = Save();
+		string prefs = HostRun.Save();
 		string o = HostRun.Run(Play + "wait 30\nclick btn_Menu\nclick btn_ExitToMap\nwait 4\nclick Button_YES\nwait 3\nclick btn_EndFirstNext\nclick EndBackToMap\n"
 			+ "wait 1\nclick btn_Menu\nclick btn_Stats\nshow", prefs);
 		string again = HostRun.Run("click title_btn_continue\nwait 1\nclick btn_Menu\nclick btn_Stats\nshow", prefs);
@@ -189,7 +180,7 @@ public class RunRuleTests
 	{
 		if (!booted) {
 			booted = true;
-			EngineHost.UsePrefsFile(RunTests.Save());
+			EngineHost.UsePrefsFile(HostRun.Save());
 			Host.Program.Start();
 			Cmd("click title_btn_continue", "wait 1");
 			// A host started earlier in this process may have left its runner: keep one.

@@ -6,15 +6,6 @@ using Xunit;
 // stepped frame by frame by the host's own loop, as a player starts the game.
 public class TitleAndMapTests
 {
-	// A save file of a returning player: gender chosen, intro seen, with stars and stages unlocked.
-	static string Save(int stars = 0, int stages = 1, int gender = 0)
-	{
-		string path = HostRun.TempPrefs();
-		File.WriteAllText(path, "{ \"HasData\": 1, \"Gender\": " + gender + ", \"CompletedIntro\": 1, \"soomla.balance.id_currency_star\": \"" + stars
-			+ "\", \"soomla.kv.e_StagesUnlocked\": \"" + stages + "\" }");
-		return path;
-	}
-
 	// From the title to the stage map with a save of a returning player.
 	const string ToMap = "click title_btn_continue\nwait 1\n";
 
@@ -68,9 +59,9 @@ public class TitleAndMapTests
 	[Fact]
 	public void Job4_MapMovesBetweenUnlockedStagesOnly()
 	{
-		string locked = HostRun.Run(ToMap + "click Move_UP\nshow", Save(stages: 1));
+		string locked = HostRun.Run(ToMap + "click Move_UP\nshow", HostRun.Save(stages: 1));
 		Assert.Contains("no active object named Move_UP", locked);
-		string o = HostRun.Run(ToMap + "click Move_UP\nwait 6\nshow\ntouch Moved 500 500 0 40\nwait 6\nshow\ntouch Moved 500 500 0 -40\nwait 6\nshow", Save(stages: 3));
+		string o = HostRun.Run(ToMap + "click Move_UP\nwait 6\nshow\ntouch Moved 500 500 0 40\nwait 6\nshow\ntouch Moved 500 500 0 -40\nwait 6\nshow", HostRun.Save(stages: 3));
 		Clean(locked + o);
 		string[] screens = o.Split("(end of screen)");
 		Assert.Contains("text levelText: Farm", screens[0]);
@@ -83,7 +74,7 @@ public class TitleAndMapTests
 	[Fact]
 	public void Job5_MenuStatsCreditsAndOptionsKept()
 	{
-		string prefs = Save();
+		string prefs = HostRun.Save();
 		string o = HostRun.Run(ToMap + "click btn_Menu\nclick btn_Stats\nshow\nclick btn_statsBack\nclick btn_Credits\nclick btn_creditsMusicURL\n"
 			+ "click btn_creditsBack\nclick btn_Options\nclick btn_OptGame\nclick btn_gameVibrate\nclick btn_gameBack\nclick btn_OptAudio\n"
 			+ "click btn_soundMusic\nclick btn_soundBack\nclick btn_OptBack\nclick btn_mainBack\nwait 1", prefs);
@@ -100,7 +91,7 @@ public class TitleAndMapTests
 	[Fact]
 	public void Job5_GenderSwitchInMenu()
 	{
-		string prefs = Save(gender: 0);
+		string prefs = HostRun.Save();
 		string o = HostRun.Run(ToMap + "click btn_Menu\nshow\nclick btn_genderMale\nshow", prefs);
 		Clean(o);
 		string[] screens = o.Split("(end of screen)");
@@ -112,9 +103,9 @@ public class TitleAndMapTests
 	[Fact]
 	public void Job6_GearNeedsStarsThenBuysEquipsUpgrades()
 	{
-		string poor = HostRun.Run(ToMap + "click btn_Shortcut_Gear\nclick StarShop_Gear_BTN_GearItem_1\nclick StarShop_Gear_BTN_BuyGear\nshow", Save(stars: 0));
+		string poor = HostRun.Run(ToMap + "click btn_Shortcut_Gear\nclick StarShop_Gear_BTN_GearItem_1\nclick StarShop_Gear_BTN_BuyGear\nshow", HostRun.Save(stars: 0));
 		Assert.Contains("text text: Sorry, you do not have enough Stars.", poor);
-		string prefs = Save(stars: 200);
+		string prefs = HostRun.Save(stars: 200);
 		string o = HostRun.Run(ToMap + "click btn_Shortcut_Gear\nclick StarShop_Gear_BTN_GearItem_1\nclick StarShop_Gear_BTN_BuyGear\nshow\n"
 			+ "click StarShop_Gear_BTN_EquipGear\nshow\nclick StarShop_Gear_BTN_EquipGear\nclick StarShop_Gear_BTN_UpgradeGear\nshow", prefs);
 		Clean(poor + o);
@@ -130,9 +121,9 @@ public class TitleAndMapTests
 	[Fact]
 	public void Job7_CostumePreviewBuyAndEquipSwitchesGender()
 	{
-		string poor = HostRun.Run(ToMap + "click btn_Shortcut_Costumes\nclick StarShop_Costume_BTN_PlayerCostumeMale_1\nclick StarShop_Costume_BTN_BuyCostume\nshow", Save(stars: 0));
+		string poor = HostRun.Run(ToMap + "click btn_Shortcut_Costumes\nclick StarShop_Costume_BTN_PlayerCostumeMale_1\nclick StarShop_Costume_BTN_BuyCostume\nshow", HostRun.Save(stars: 0));
 		Assert.Contains("text text: You do not have enough Stars to purchase this Costume.", poor);
-		string prefs = Save(stars: 200, gender: 0);
+		string prefs = HostRun.Save(stars: 200);
 		string o = HostRun.Run(ToMap + "click btn_Shortcut_Costumes\nclick StarShop_Costume_BTN_PlayerCostumeFemale_1\nshow\n"
 			+ "click StarShop_Costume_BTN_BuyCostume\nclick StarShop_Costume_BTN_PlayerCostumeFemale_1\nshow", prefs);
 		Clean(poor + o);
@@ -146,7 +137,7 @@ public class TitleAndMapTests
 	[Fact]
 	public void Job8_RealMoneyItemsGrantNothingAndRestoreReports()
 	{
-		string prefs = Save(stars: 5);
+		string prefs = HostRun.Save(stars: 5);
 		string o = HostRun.Run(ToMap + "click btn_Menu\nclick btn_StarShop\nclick StarShop_btn_BuyMore\nclick StarShop_StarPurchase_BTN_BuyStars50\n"
 			+ "click StarShop_StarPurchase_BTN_BuyUnlockAllStages\nshow\nclick StarShop_StarPurchase_BTN_RestorePurchases\nshow", prefs);
 		Clean(o);
@@ -166,7 +157,7 @@ public class TitleAndMapTests
 			+ "click ZalverenAccountLogin_btnCancel\nclick ZalverenAccountChoice_Signup\nclick ZalverenAccountSignup_btnCreate\nshow\nclick Button\n"
 			+ "type ZalverenAccountSignup_InputUsername runner\ntype ZalverenAccountSignup_InputPassword secret\n"
 			+ "type ZalverenAccountSignup_InputEmail a@b.example\ntype ZalverenAccountSignup_InputConfirmEmail c@d.example\n"
-			+ "click ZalverenAccountSignup_btnCreate\nshow", Save(), apiBase: "http://127.0.0.1:9");
+			+ "click ZalverenAccountSignup_btnCreate\nshow", HostRun.Save(), apiBase: "http://127.0.0.1:9");
 		Clean(o);
 		string[] screens = o.Split("(end of screen)");
 		Assert.Contains("text text: Failed to login", screens[0]);
@@ -177,7 +168,7 @@ public class TitleAndMapTests
 	[Fact]
 	public void Job10_LeaderboardWithoutLoginOpensAccountPrompt()
 	{
-		string o = HostRun.Run(ToMap + "click btn_Menu\nclick btn_Leaderboard\nshow", Save());
+		string o = HostRun.Run(ToMap + "click btn_Menu\nclick btn_Leaderboard\nshow", HostRun.Save());
 		Clean(o);
 		Assert.Contains("button ZalverenAccountChoice_Login", o);
 		Assert.DoesNotContain("Leaderboard_btn_Close", o);
@@ -186,7 +177,7 @@ public class TitleAndMapTests
 	[Fact]
 	public void Job11_BackKeyClosesPanelsThenAsksToExit()
 	{
-		string o = HostRun.Run(ToMap + "click btn_Menu\nclick btn_Options\nkey Escape\nshow\nkey Escape\nwait 1\nkey Escape\nshow\nclick Button_YES\nshow", Save());
+		string o = HostRun.Run(ToMap + "click btn_Menu\nclick btn_Options\nkey Escape\nshow\nkey Escape\nwait 1\nkey Escape\nshow\nclick Button_YES\nshow", HostRun.Save());
 		Clean(o);
 		string[] screens = o.Split("(end of screen)");
 		Assert.Contains("button btn_Options", screens[0]);

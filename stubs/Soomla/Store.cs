@@ -173,7 +173,7 @@ namespace Soomla.Store
 				foreach (VirtualItem item in StoreInfo.Items.Values)
 					if (item is UpgradeVG upgrade && upgrade.GoodItemId == goodItemId && upgrade.PrevItemId == null)
 						next = upgrade.ItemId;
-			BuyItem(((UpgradeVG)StoreInfo.GetItemByItemId(next)).ItemId);
+			BuyItem(next);
 		}
 
 		// The current rung's id, "" when the good has none.
