@@ -18,8 +18,8 @@ using UnityEngine;
 //    level 3 (6 slots, patterns use 1..6): 1 rock, 2 bush, 3 log, 4 poo,
 //      5 Boulder_SMALL (boulderType 350), 6 Boulder_LARGE (351).
 //    level 4 (7 slots, patterns use 1..7): 1 rock, 2 snow pile, 3 pine log, 4 spring,
-//      5 small snowball (350), 6 large snowball (351) - both placed in world space, alone in
-//      their row - 7 ice block.
+//      5 small snowball (350), 6 large snowball (351) - FieldRenderer places each of them on its
+//      own, in world space rather than on the row; some rows hold two - 7 ice block.
 //  Pins: 0 = none; 1.x = greenie roll (greenie, sometimes mystery, multiplier, blast cap or trail
 //    pin), 2.x = mystery pin. The fraction is height: y += x * 10 + 1 (1.0 low, 1.3 needs a jump).
 //  Powerups: 0 = none, else id = index+1 into PowerupGenerator.powerupObject, same fraction height:

@@ -418,6 +418,7 @@ public class StageController : MonoBehaviour
 		//===== MENU
 
 		btn_Menu			.onClick.AddListener(ToggleMenu);
+		btn_Resume			.onClick.AddListener(ToggleMenu);
 		
 		btn_StarShop		.onClick.AddListener(OpenMenuStarShop);
 		btn_starshopBack	.onClick.AddListener(CloseMenuStarShop);
@@ -538,6 +539,7 @@ public class StageController : MonoBehaviour
 		StarShop_StarPurchase_BTN_BuyStars50				.onClick.AddListener(StarShop_Purchase_BuyStars50);
 		StarShop_StarPurchase_BTN_BuyStars350				.onClick.AddListener(StarShop_Purchase_BuyStars350);
 		StarShop_StarPurchase_BTN_BuyStars900				.onClick.AddListener(StarShop_Purchase_BuyStars900);
+		StarShop_StarPurchase_BTN_Close						.onClick.AddListener(CloseStarShopBuyMore);
 
 		//===== LEADERBOARD
 

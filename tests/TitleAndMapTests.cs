@@ -77,7 +77,7 @@ public class TitleAndMapTests
 		string prefs = HostRun.Save();
 		string o = HostRun.Run(ToMap + "click btn_Menu\nclick btn_Stats\nshow\nclick btn_statsBack\nclick btn_Credits\nclick btn_creditsMusicURL\n"
 			+ "click btn_creditsBack\nclick btn_Options\nclick btn_OptGame\nclick btn_gameVibrate\nclick btn_gameBack\nclick btn_OptAudio\n"
-			+ "click btn_soundMusic\nclick btn_soundBack\nclick btn_OptBack\nclick btn_mainBack\nwait 1", prefs);
+			+ "click btn_soundMusic\nclick btn_soundBack\nclick btn_OptBack\nclick btn_mainBack\nwait 1\nclick btn_Menu\nclick btn_Resume\nwait 1\nshow", prefs);
 		string again = HostRun.Run(ToMap + "click btn_Menu\nclick btn_Options\nclick btn_OptGame\nshow\nclick btn_gameBack\nclick btn_OptAudio\nshow", prefs);
 		Clean(o + again);
 		Assert.Contains("text text_StarsEarned: 0", o);
@@ -86,6 +86,9 @@ public class TitleAndMapTests
 		Assert.Contains("http://composer.example/", o);
 		Assert.Contains("Vibrate: <color=red>OFF</color>", again);
 		Assert.Contains("Music: <color=red>OFF</color>", again);
+		string closed = o.Split("(end of screen)")[1];
+		Assert.Contains("button btn_Menu", closed);
+		Assert.DoesNotContain("button btn_Resume", closed);
 	}
 
 	[Fact]
@@ -139,12 +142,15 @@ public class TitleAndMapTests
 	{
 		string prefs = HostRun.Save(stars: 5);
 		string o = HostRun.Run(ToMap + "click btn_Menu\nclick btn_StarShop\nclick StarShop_btn_BuyMore\nclick StarShop_StarPurchase_BTN_BuyStars50\n"
-			+ "click StarShop_StarPurchase_BTN_BuyUnlockAllStages\nshow\nclick StarShop_StarPurchase_BTN_RestorePurchases\nshow", prefs);
+			+ "click StarShop_StarPurchase_BTN_BuyUnlockAllStages\nshow\nclick StarShop_StarPurchase_BTN_RestorePurchases\nshow\n"
+			+ "click StarShop_StarPurchase_BTN_Close\nwait 1\nshow", prefs);
 		Clean(o);
 		string[] screens = o.Split("(end of screen)");
 		Assert.Contains("not paid", o);
 		Assert.Contains("button StarShop_StarPurchase_BTN_BuyUnlockAllStages: $0.99 USD", screens[0]);
 		Assert.Contains("text text: Successfully synchronized past lifetime purchases.", screens[1]);
+		Assert.Contains("button StarShop_btn_BuyMore", screens[2]);
+		Assert.DoesNotContain("StarShop_StarPurchase_BTN_Close", screens[2]);
 		Assert.Contains("\"soomla.balance.id_currency_star\": \"5\"", File.ReadAllText(prefs));
 		Assert.Contains("\"soomla.kv.e_StagesUnlocked\": \"1\"", File.ReadAllText(prefs));
 	}
