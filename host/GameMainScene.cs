@@ -29,7 +29,7 @@ namespace Host
 			Generators();
 			Audio();
 			Particles(fresh);
-			Notifications(Obj("Notifications", null, typeof(RZ_Notification)).transform);
+			Notifications("Top_Notification", "Top_Stars", "Top_Trail");
 			Track();
 			Screens(te);
 		}
@@ -323,22 +323,6 @@ namespace Host
 			foreach (string n in new[] { "ParticleBlast", "ParticleGreenie", "ParticleMystery", "ParticleBattery", "ParticleStar",
 				"ParticleBoulderCrash", "SmackRock", "SmackPlant", "SmackWood", "SmackStraw", "SmackPoop", "SmackSnow" })
 				Obj(n, p, typeof(ParticleSystem));
-		}
-
-		// The windows RZ_Notification finds under itself; in this scene also the star and trail counters.
-		static void Notifications(Transform n)
-		{
-			Off(Obj("Blackfade_WALL", n, typeof(Image)));
-			foreach (string top in new[] { "Top_Notification", "Top_Stars", "Top_Trail" })
-				Off(Obj("text", Obj(top, n).transform, typeof(Text)).transform.parent);
-			GameObject error = Obj("Center_ERROR_Notification", n);
-			Obj("text", error.transform, typeof(Text));
-			Label(Obj("Button", error.transform, typeof(Button)), "OK");
-			GameObject yesno = Obj("Center_YESNO_Notification", n);
-			Obj("text", yesno.transform, typeof(Text));
-			Label(Obj("Button_YES", yesno.transform, typeof(Button)), "Yes");
-			Label(Obj("Button_NO", yesno.transform, typeof(Button)), "No");
-			Off(error, yesno);
 		}
 
 		// ---------------------------------------------------------------- the engine's screens

@@ -16,7 +16,7 @@ namespace Host
 		{
 			Obj("Main Camera", null, typeof(Camera)).tag = "MainCamera";
 			GameObject audio = Audio();
-			Notifications(Obj("Notifications", null, typeof(RZ_Notification)).transform);
+			Notifications("Top_Notification");
 			Obj("MenuController", null, typeof(MenuController));
 			Player();
 
@@ -41,21 +41,6 @@ namespace Host
 			Obj("Purchase_ching", audio.transform, typeof(AudioSource));
 			Obj("StageSelectMusic", audio.transform, typeof(AudioSource));
 			return audio;
-		}
-
-		// The windows RZ_Notification finds by name under itself.
-		static void Notifications(Transform n)
-		{
-			Off(Obj("Blackfade_WALL", n, typeof(Image)));
-			Off(Obj("text", Obj("Top_Notification", n).transform, typeof(Text)).transform.parent);
-			GameObject error = Obj("Center_ERROR_Notification", n);
-			Obj("text", error.transform, typeof(Text));
-			Obj("Button", error.transform, typeof(Button)).GetComponentInChildren<Text>().text = "OK";
-			GameObject yesno = Obj("Center_YESNO_Notification", n);
-			Obj("text", yesno.transform, typeof(Text));
-			Obj("Button_YES", yesno.transform, typeof(Button)).GetComponentInChildren<Text>().text = "Yes";
-			Obj("Button_NO", yesno.transform, typeof(Button)).GetComponentInChildren<Text>().text = "No";
-			Off(error, yesno);
 		}
 
 		// "Player", kept across scenes: child 0 the male model, child 1 the female model (each an Animator with the

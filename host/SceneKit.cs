@@ -146,6 +146,23 @@ namespace Host
 				Go(o).SetActive(false);
 		}
 
+		// The notices object and the windows RZ_Notification finds by name under itself; tops are its top counters.
+		public static void Notifications(params string[] tops)
+		{
+			Transform n = Obj("Notifications", null, typeof(RZ_Notification)).transform;
+			Off(Obj("Blackfade_WALL", n, typeof(Image)));
+			foreach (string top in tops)
+				Off(Obj("text", Obj(top, n).transform, typeof(Text)).transform.parent);
+			GameObject error = Obj("Center_ERROR_Notification", n);
+			Obj("text", error.transform, typeof(Text));
+			Obj("Button", error.transform, typeof(Button)).GetComponentInChildren<Text>().text = "OK";
+			GameObject yesno = Obj("Center_YESNO_Notification", n);
+			Obj("text", yesno.transform, typeof(Text));
+			Obj("Button_YES", yesno.transform, typeof(Button)).GetComponentInChildren<Text>().text = "Yes";
+			Obj("Button_NO", yesno.transform, typeof(Button)).GetComponentInChildren<Text>().text = "No";
+			Off(error, yesno);
+		}
+
 		public static GameObject Go(object o)
 		{
 			return o as GameObject ?? ((Component)o).gameObject;
