@@ -23,7 +23,7 @@ namespace Host
 			StageController sc = Obj("StageController", null, typeof(StageController)).GetComponent<StageController>();
 			sc.Handler_menu_timeLength = 0.3f;
 			sc.soundPlayer = audio.GetComponent<SoundPlayer_StageMap>();
-			sc.StageSelectMusic = Child(audio.transform, "StageSelectMusic").GetComponent<AudioSource>();
+			sc.StageSelectMusic = audio.transform.Find("StageSelectMusic").GetComponent<AudioSource>();
 			Map(sc);
 			Transform canvas = Obj("Canvas").transform;
 			Prebuilt(sc);

@@ -29,7 +29,7 @@ namespace Host
 		public static Component Add(GameObject go, Type t)
 		{
 			Component c = go.GetComponent(t);
-			if (c != null && (typeof(Transform).IsAssignableFrom(t) || t == typeof(Transform)))
+			if (c != null && typeof(Transform).IsAssignableFrom(t))
 				return c;
 			if (t.IsAbstract)
 				t = Array.Find(t.Assembly.GetTypes(), x => t.IsAssignableFrom(x) && !x.IsAbstract);
@@ -117,19 +117,6 @@ namespace Host
 			UnityEngine.Object asset = (UnityEngine.Object)Activator.CreateInstance(t);
 			asset.name = name;
 			return asset;
-		}
-
-		// The object of that name under root (itself included), active or not.
-		public static GameObject Child(Transform root, string name)
-		{
-			if (root.name == name)
-				return root.gameObject;
-			for (int i = 0; i < root.childCount; i++) {
-				GameObject found = Child(root.GetChild(i), name);
-				if (found != null)
-					return found;
-			}
-			return null;
 		}
 
 		// Puts the objects (GameObjects or components) under parent, in the order given.
