@@ -33,9 +33,9 @@ public class AnimateObject_Bubbley : MonoBehaviour
 
 	void Update ()
 	{		
-		// Max(1.3, ...) always wins over Min(0.8, sin) (at most 0.8), so clamp is always 1.3 and
-		// the scale stays fixed at x = -1.32, y = 1.32.
-		float clamp = Mathf.Max(1.3f, Mathf.Min(0.8f, Mathf.Sin ((Time.time + timeOffset) / 4f)));
+		// The sine is clamped to 0.8..1.3 (it never passes 1), so the scale pulses between 1.12
+		// and 1.2.
+		float clamp = Mathf.Max(0.8f, Mathf.Min(1.3f, Mathf.Sin ((Time.time + timeOffset) / 4f)));
 		Vector3 sc = transform.localScale;
 		// The negative x mirrors the object horizontally.
 		sc.x = -(0.8f + 0.4f * clamp);

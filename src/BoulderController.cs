@@ -48,8 +48,9 @@ public class BoulderController : MonoBehaviour {
 			}
 			if(isFreeFalling && !DataController.isPaused){
 				boulderPosition.y-=(Time.unscaledDeltaTime*14f);
-			}else{
-				// Until then it tracks the player's z, so it hangs a set distance ahead.
+			}else if(!isFreeFalling){
+				// Until then it tracks the player's z, so it hangs a set distance ahead. A pause
+				// holds a free-falling boulder where it is.
 				boulderPosition.y = playerPos.z-distanceFromPlayer;
 				
 			}

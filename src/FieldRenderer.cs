@@ -803,7 +803,7 @@ public class FieldRenderer : MonoBehaviour {
 					obj.transform.SetParent((r.transform));
 					obj.transform.localPosition = newPosition;
 					obj.GetComponent<AutoDestroy>().side = k;
-					scene2.layer = 11;
+					obj.layer = 11;
 					obj.SetActive(true);
 
 					// collision for border

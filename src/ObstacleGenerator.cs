@@ -94,6 +94,15 @@ public class ObstacleGenerator : MonoBehaviour {
 			}
 			cur_obstacles_pool = LVL04_obstacles_pool;
 			break;
+
+		case 5:
+			LVL05_obstacles_pool = new ObjectPool[LVL05_obstacles.Length];
+			for (int i = 0; i < LVL05_obstacles.Length; i++) {
+				LVL05_obstacles_pool[i] = new ObjectPool();
+				LVL05_obstacles_pool[i].Init(LVL05_obstacles[i]);
+			}
+			cur_obstacles_pool = LVL05_obstacles_pool;
+			break;
 		}
 	}
 }

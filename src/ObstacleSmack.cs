@@ -54,8 +54,8 @@ public class ObstacleSmack : MonoBehaviour
 	void Start ()
 	{
 		// The player, engine, sound and animator references are static and looked up once for all
-		// obstacles.
-		if (player == null)
+		// obstacles, and again once a scene load has destroyed them.
+		if (player == null || soundplayer == null)
 		{
 			player = GameObject.Find ("Player");
 			zEngine = GameObject.Find("TorvonoEngine").GetComponent<TorvonoEngine>();
@@ -72,7 +72,7 @@ public class ObstacleSmack : MonoBehaviour
 		isPoop = false;
 		isRock = false;
 		
-		if (ParticleExploder == null)
+		if (ParticleExploder == null || ParticleExploder[0] == null)
 		{
 			ParticleExploder = new GameObject[6];
 			ParticleMonkey = new ParticleSystem[6];
@@ -197,13 +197,14 @@ public class ObstacleSmack : MonoBehaviour
 		
 		if (hitPlayer && isPoop && !isNonStick)
 		{
-			soundplayer.sfx_Player_Fart.Play ();
+			if (DataController.SFXOn)
+				soundplayer.sfx_Player_Fart.Play ();
 			
-			if (DataController.Gender == 0)
+			if (DataController.SFXOn && DataController.Gender == 0)
 			{
 				soundplayer.sfx_Player_Ew_Male.Play ();
 			}
-			if (DataController.Gender == 1)
+			if (DataController.SFXOn && DataController.Gender == 1)
 			{
 				soundplayer.sfx_Player_Ew_Female.Play ();
 			}
@@ -221,8 +222,9 @@ public class ObstacleSmack : MonoBehaviour
 				anim.SetBool("SmackInto", true);
 				anim.speed = 20f;
 				
-				// Seconds since the first obstacle started; it is not reset here.
+				// Seconds since the last smack (before the first, since the first obstacle started).
 				float smackDelta = (Time.time - timeLastSmacked);
+				timeLastSmacked = Time.time;
 				
 				if(smackDelta < 500)
 				{

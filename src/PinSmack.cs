@@ -146,7 +146,8 @@ public class PinSmack : MonoBehaviour
 	{
 		DataController.capturedTrails++;
 		StatTracker.setTrailsCaptured(StatTracker.getTrailsCaptured() + 1);
-		soundplayer.sfx_CollectTrail.Play();
+		if (soundplayer != null && DataController.SFXOn)
+			soundplayer.sfx_CollectTrail.Play();
 		RZ_Notification.Add(1008, DataController.capturedTrails.ToString() + " / 5");
 		// Every fifth trail gives one star in store currency, reports it to the server, and resets
 		// the count.

@@ -23,9 +23,8 @@ public class StampedeController : MonoBehaviour {
         Vector3 pos = transform.position;
 		if(!hasLaunched && pos.z < 13) {
             hasLaunched = true;
-            // Random.value can return 1, making the index 10, so four pool slots (7 to 10) can be
-            // picked.
-            GameObject beast = objGen.cur_obstacles_pool[(int)(Random.value * 3) + 7].GetObject();
+            // Random.value can return 1, so the index is held at 9: one of the pool slots 7 to 9.
+            GameObject beast = objGen.cur_obstacles_pool[Mathf.Min((int)(Random.value * 3), 2) + 7].GetObject();
             beast.transform.position = pos;
             beast.transform.rotation = Quaternion.Euler(0, side < 2? 180 : 0, 0);
             beast.GetComponent<ScrollToCamera>().side = side;

@@ -86,9 +86,8 @@ public class StarSmack : MonoBehaviour {
 						DataController.StagesUnlocked = 4;//WE BEAT THE GAME!
 					}
 					else{
-						// StageLabels is read one past StagesUnlocked, so it needs at least six
-						// entries.
-						int nextStageIndex = DataController.StagesUnlocked+1;
+						// The notice names the stage just unlocked.
+						int nextStageIndex = DataController.StagesUnlocked;
 						RZ_Notification.Add(1000, "Stage "+nextStageIndex.ToString() + " - "+DataController.StageLabels[nextStageIndex]+" is now unlocked!");
 					}
 					DataController.SaveData();

@@ -564,8 +564,8 @@ public class TorvonoEngine : MonoBehaviour
         Music[DataController.CurrentLevel].Stop();
         LoadingScreen.SetActive(true);
 
-        // Random.value is below 1, so the index stays inside the tips array.
-        LoadingTip.text = DataController.GameTips[(int)(UnityEngine.Random.value * DataController.GameTips.Length)];
+        // Random.value can return 1, so the index is held inside the tips array.
+        LoadingTip.text = DataController.GameTips[Mathf.Min((int)(UnityEngine.Random.value * DataController.GameTips.Length), DataController.GameTips.Length - 1)];
 
         Application.LoadLevel("LevelSelect");
     }
@@ -641,6 +641,12 @@ public class TorvonoEngine : MonoBehaviour
             {
                 resultCallback = result =>
                 {
+                    // A skipped or failed video grants nothing: the offer comes back while its clock runs.
+                    if (result != ShowResult.Finished)
+                    {
+                        ContinueWithStar.SetActive(true);
+                        return;
+                    }
                     DataController.BatteryCharge = (DataController.GearEquipped == 2) ? 60.0f + (delayTimeBattery * DataController.GearUnlocked[2]) : 60.0f;
                     soundplayer.sfx_BatteryCharge.Play();
                     Cost_ToContinue = 1;

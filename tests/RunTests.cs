@@ -175,8 +175,8 @@ public class RunRuleTests
 			Host.Program.Command(line);
 	}
 
-	// A new run on stage 1 with the runner kept from the map (the first time: title, map, one runner).
-	static TorvonoEngine NewRun()
+	// A new run on the stage (1 unless given) with the runner kept from the map (the first time: title, map, one runner).
+	static TorvonoEngine NewRun(int level = 1)
 	{
 		if (!booted) {
 			booted = true;
@@ -190,7 +190,7 @@ public class RunRuleTests
 		}
 		EngineHost.SetAxis("Horizontal", 0f);
 		EngineHost.SetAxis("Vertical", 0f);
-		DataController.CurrentLevel = 1;
+		DataController.CurrentLevel = level;
 		DataController.ControlType = 1;
 		DataController.GearEquipped = -1;
 		TorvonoEngine.pooDrag = false;
@@ -408,6 +408,43 @@ public class RunRuleTests
 		Until(() => TorvonoEngine.hasSmacked, 5f);
 		Assert.Equal(0f, TorvonoEngine.speed.z);
 		Assert.False(TorvonoEngine.canMove);
+	}
+
+	[Fact]
+	public void SmackBurstAndOuchStillPlayAfterTheSceneIsLoadedAgain()
+	{
+		NewRun();
+		NewRun();	// the first run's emitters and sound player are gone with its scene
+		EmptyTrack();
+		DataController.SFXOn = true;
+		Cmd("wait 1");
+		Spawn(Row(new[] { 1, 1, 1 }, new[] { 0, 1, 0 }, new[] { 0f, 0f, 0f }, new[] { 0f, 0f, 0f }));
+		Until(() => TorvonoEngine.hasSmacked, 5f);
+		Assert.True(GameObject.Find("SmackRock").GetComponent<ParticleSystem>().isPlaying);
+		Assert.True(GameObject.Find("Audio").GetComponent<SoundPlayer>().sfx_Player_Ouch_Male.isPlaying);
+	}
+
+	[Fact]
+	public void PauseHoldsABoulderThatFallsAfterASmack()
+	{
+		NewRun(3);
+		EmptyTrack();
+		Cmd("wait 1");
+		Spawn(Row(new[] { 1, 1, 1 }, new[] { 0, 1, 0 }, new[] { 0f, 0f, 0f }, new[] { 0f, 0f, 0f }));
+		Cmd("wait 2.5");
+		Transform boulder = Spawn(Row(new[] { 1, 1, 1 }, new[] { 5, 0, 0 }, new[] { 0f, 0f, 0f }, new[] { 0f, 0f, 0f }))
+			.Single(g => g.name == "Boulder_SMALL(Clone)").transform.GetChild(1);
+		Until(() => TorvonoEngine.hasSmacked, 5f);
+		Cmd("wait 0.5");
+		float falling = boulder.localPosition.y;
+		Assert.True(falling > 0f);
+		Cmd("click btn_Menu");
+		float paused = boulder.localPosition.y;
+		Assert.True(paused <= falling);
+		Cmd("wait 1");
+		Assert.Equal(paused, boulder.localPosition.y);
+		Cmd("click btn_Resume");
+		Assert.True(boulder.localPosition.y < paused);
 	}
 
 	[Fact]
