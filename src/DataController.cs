@@ -804,6 +804,7 @@ public class DataController : MonoBehaviour
 		
 		if (!string.IsNullOrEmpty(serverCom.error))
 		{
+			stageControl.Leaderboard_List_Loader.text = "There was an error contacting the server.";
 		}
 		else
 		{
@@ -1511,7 +1512,7 @@ public class DataController : MonoBehaviour
 	
 	public static void DeleteAccessToken()
 	{
-		accessToken = string.Empty;
+		accessToken = null;
 		SaveData();
 	}
 	
