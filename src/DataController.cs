@@ -973,11 +973,14 @@ public class DataController : MonoBehaviour
 		
 		WWW serverCom = new WWW(URL_RUNZEE_STARS_SUBTRACT, form.data, header);
 		yield return serverCom;
-		JSONObject response = new JSONObject(serverCom.text);
 		if (!string.IsNullOrEmpty(serverCom.error))
 		{
 			SpentStarsOffline += value;
 			Soomla.KeyValueStorage.SetValue("SpentStarsOffline", SpentStarsOffline.ToString());
+		}
+		else
+		{
+			JSONObject response = new JSONObject(serverCom.text);
 		}
 	}
 	
