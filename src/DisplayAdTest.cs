@@ -8,7 +8,7 @@ using UnityEngine.Advertisements;
 public class DisplayAdTest : MonoBehaviour 
 {
 	void OnGUI () {
-		if (GUI.Button (new Rect (10, 10, 150, 50), Advertisement.IsReady () ? "Show Ad" : "Waiting...")) {
+		if (GUI.Button (new Rect (10, 10, 150, 50), Advertisement.IsReady ("rewardedVideo") ? "Show Ad" : "Waiting...")) {
 			Advertisement.Show ("rewardedVideo", new ShowOptions
 				{
 					resultCallback = result => 

@@ -92,6 +92,9 @@ public class MenuController : MonoBehaviour
 		
 		animLength = new List<float>();
 		animChildren = new List<bool>();
+		// A menu still animating when the last scene was left is gone with the old lists.
+		menuIsActive = false;
+		menuIsScrolling = false;
 	}
 	
 	void Update()
@@ -127,6 +130,18 @@ public class MenuController : MonoBehaviour
 					auto_close = false;
 					break;
 
+				// Slides the menu up from where it stands over 0.7 s. The start is set back by the
+				// slide-in and the wait that Animate counts for this type, so the slide begins now.
+				case MenuController.WINDOW_TYPE_SLIDE_TOP_OUT:
+					Menu = menus[0];
+					menu_startPosition = Menu.transform.position;
+					menu_startScale = Menu.transform.localScale;
+					menu_timeLength = 0.7f;
+					menu_timeStart = Time.unscaledTime - menu_timeLength - menu_timeWait;
+					menuIsActive = true;
+					menuIsScrolling = true;
+					break;
+
 				case MenuController.WINDOW_TYPE_CENTER_EXPAND:
 				case MenuController.WINDOW_TYPE_CENTER_SHRINK:
 					Menu = menus[0];
@@ -139,7 +154,7 @@ public class MenuController : MonoBehaviour
 						Menu.transform.localScale = Vector3.zero;
 					}else{
 						// With animateChilds set, the children's scales are saved so the expand
-						// can restore them at the end.
+						// or shrink can restore them at the end.
 						int num = Menu.transform.childCount; 
 						childScale = new Vector3[num];
 						for (int i = 0; i < num; i++) {
@@ -205,7 +220,9 @@ public class MenuController : MonoBehaviour
 				}
 				else
 				{
+					// Like the shrink, the menu is hidden once DoneWithMessage has put it back.
 					DoneWithMessage();
+					Menu.SetActive(false);
 				}
 				break;
 				
@@ -260,7 +277,12 @@ public class MenuController : MonoBehaviour
 				else
 				{
 					// DoneWithMessage restores the full scale first, then the menu is hidden so it
-					// does not show at full size.
+					// does not show at full size. Children get back their saved scales.
+					if (animChildren [0]) {
+						for (int i = 0; i < Menu.transform.childCount; i++) {
+							Menu.transform.GetChild (i).transform.localScale = childScale[i];
+						}
+					}
 					DoneWithMessage();
 					Menu.SetActive(false);
 				}

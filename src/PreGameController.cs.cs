@@ -187,8 +187,8 @@ public class PreGameController : MonoBehaviour {
 		EnsureDefaultCostumesUnlocked ();
 		
 		LoadingScreen.SetActive (true);
-		// Random.value can be 1.0, which gives an index equal to Length.
-		LoadingTip.text = DataController.GameTips[(int) (Random.value * DataController.GameTips.Length)];
+		// Random.value can be 1.0, which gives an index equal to Length, so the index is kept below it.
+		LoadingTip.text = DataController.GameTips[Mathf.Min ((int) (Random.value * DataController.GameTips.Length), DataController.GameTips.Length - 1)];
 		Application.LoadLevel ("LevelSelect");
 	}
 	

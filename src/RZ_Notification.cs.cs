@@ -115,7 +115,7 @@ public class RZ_Notification : MonoBehaviour {
 
 		Window_TOP_TEXT_Notification = transform.FindChild ("Top_Notification").gameObject;
 		// The stars and trail windows exist only in GameMain; elsewhere those types get a null
-		// Menu, and Animate drops them.
+		// Menu, and Update drops them.
 		if (Application.loadedLevelName == "GameMain") {
 			Window_TOP_STARS_Notification = transform.FindChild ("Top_Stars").gameObject;
 			Window_TOP_TRAILS_Notification = transform.FindChild ("Top_Trail").gameObject;
@@ -161,6 +161,10 @@ public class RZ_Notification : MonoBehaviour {
 						break;
 					case DataController.NOTIFY_COUNTER_STARS:
 						Menu = Window_TOP_STARS_Notification;
+						if (Menu == null) {
+							DoneWithMessage ();
+							break;
+						}
 						Menu_Text = Menu.transform.FindChild ("text").GetComponent <Text> ();
 						Menu_Text.text = messages [0];
 						menu_startPosition = Menu.transform.position;
@@ -176,6 +180,10 @@ public class RZ_Notification : MonoBehaviour {
 						break;
 					case DataController.NOTIFY_COUNTER_TRAILS:
 						Menu = Window_TOP_TRAILS_Notification;
+						if (Menu == null) {
+							DoneWithMessage ();
+							break;
+						}
 						Menu_Text = Menu.transform.FindChild ("text").GetComponent <Text> ();
 						Menu_Text.text = messages [0];
 						menu_startPosition = Menu.transform.position;

@@ -365,17 +365,17 @@ public class StageController : MonoBehaviour
 		DataController.isMainGame = false;
 		
 		// StageContent is expected to hold five entries; a null slot is skipped here but would
-		// throw in the light lookup below for indices 0 to 3.
+		// throw in the light lookup below.
 		for (int i = 0; i < 5; ++i)
 		{
 			if (StageContent[i] != null)
 				StageContent[i].gameObject.SetActive(false);
 		}
 
-		// Only the first four stages carry a light. This array length bounds the fade targets used
+		// Each of the five stages carries a light. This array length bounds the fade targets used
 		// by BeginLightFade.
-		stageLights = new Light[4];
-		for (int i = 0; i < 4; ++i)
+		stageLights = new Light[5];
+		for (int i = 0; i < 5; ++i)
 		{
 			stageLights[i] = StageContent[i].transform.FindChild("Light").GetComponent<Light>();
 		}
@@ -621,8 +621,9 @@ public class StageController : MonoBehaviour
 			StageSelectMusic.Stop();
 			LoadingScreen.SetActive(true);
 			
-			// Random.value can return 1.0, which would make this index equal to GameTips.Length.
-			LoadingTip.text = DataController.GameTips[(int)(Random.value * DataController.GameTips.Length)];
+			// Random.value can return 1.0, which would make this index equal to GameTips.Length, so
+			// the index is kept below it.
+			LoadingTip.text = DataController.GameTips[Mathf.Min((int)(Random.value * DataController.GameTips.Length), DataController.GameTips.Length - 1)];
 			
 			// LoadLevel is called before the button sound plays; the sound only keeps playing if
 			// its source survives the scene change.
@@ -1233,15 +1234,13 @@ public class StageController : MonoBehaviour
 		UpdateStarCounters();
 		DataController.Server_Sync_Inventory();
 		
-		// The map is shown again even when only a sub-screen is closed and the shop itself stays
-		// open.
-		player.SetActive(true);
-		allObjects.SetActive(true);
-		
-		// Back from the first shop screen closes the whole shop and stops the billing service.
-		// From any sub-screen it only returns to that screen's parent.
+		// Back from the first shop screen closes the whole shop, shows the map again and stops the
+		// billing service. From any sub-screen it only returns to that screen's parent.
 		if (StarShop_InitialScreen.activeInHierarchy)
 		{
+			player.SetActive(true);
+			allObjects.SetActive(true);
+			
 			this.StarShop_InitialScreen.SetActive(false);
 			this.StarShop_GearScreen.SetActive(false);
 			
@@ -1958,6 +1957,9 @@ public class StageController : MonoBehaviour
 			MenuController.Queue(this.Leaderboard_Main, 1003);
 
 			this.leaderboard_view_stage = 1;
+			this.Leaderboard_stageText.text = DataController.StageLabels[this.leaderboard_view_stage];
+			this.Leaderboard_btn_prevStage.gameObject.SetActive(false);
+			this.Leaderboard_btn_nextStage.gameObject.SetActive(true);
 			// The view type codes are 750 for daily, 751 for weekly and 752 for monthly; each
 			// handler skips the request if that view is already showing.
 			this.leaderboard_view_type = 750;
@@ -2242,6 +2244,7 @@ public class StageController : MonoBehaviour
 		UpdateStarCounters();
 		
 		DataController.StagesUnlocked = 1;
+		StageContent[DataController.CurrentLevel == 0 ? 0 : DataController.CurrentLevel - 1].SetActive(false);
 		DataController.CurrentLevel = 1;
 		DataController.SaveData();
 		
@@ -2250,6 +2253,7 @@ public class StageController : MonoBehaviour
 		
 		UpdateStageAccess();
 		StageContent[0].SetActive(true);
+		stageLights[0].gameObject.SetActive(true);
 
 		// This removes the locally stored gear key.
 		KeyValueStorage.DeleteKeyValue("store_key_gear");
@@ -2271,8 +2275,7 @@ public class StageController : MonoBehaviour
 			this.vertical = -direction;
 			
 			// CurrentLevel is 1-based, and each move targets levelMarker, StageContent and
-			// stageLights at index CurrentLevel-1 plus or minus one. From level 4 going up this
-			// reaches index 4, and stageLights holds only four entries.
+			// stageLights at index CurrentLevel-1 plus or minus one.
 			switch (DataController.CurrentLevel)
 			{
 				// On stage 1 a down move matches no branch, so isMoving stays false and the arrow

@@ -34,6 +34,6 @@ public class Sway : MonoBehaviour {
 			goY = true;
 		}
 
-		transform.localRotation = Quaternion.Euler(swayValX, -transform.localEulerAngles.y, swayValY);
+		transform.localRotation = Quaternion.Euler(swayValX, transform.localEulerAngles.y, swayValY);
 	}
 }

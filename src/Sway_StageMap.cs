@@ -49,7 +49,7 @@ public class Sway_StageMap : MonoBehaviour
 			goY = true;
 		}
 		
-		// Negating the current y angle every tick makes yaw flip sign on each step.
-		transform.localRotation = Quaternion.Euler (swayValX, -transform.localEulerAngles.y, swayValY);
+		// The current y angle is kept, so the object holds its heading while it sways.
+		transform.localRotation = Quaternion.Euler (swayValX, transform.localEulerAngles.y, swayValY);
 	}
 }

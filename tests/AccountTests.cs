@@ -140,6 +140,19 @@ public class AccountTests : IClassFixture<AccountServer>
 		Assert.Contains("button Leaderboard_btn_Monthly (not interactable)", s[2]);
 		Assert.Contains("text Name_1: " + name, s[3]);
 	}
+
+	[Fact]
+	public void Job10_LeaderboardOpenedAgainShowsTheFirstStage()
+	{
+		string prefs = HostRun.TempPrefs();
+		File.WriteAllText(prefs, "{ \"HasData\": 1, \"Gender\": 0, \"CompletedIntro\": 1, \"ControlType\": 1, \"soomla.kv.ZalverenToken\": \""
+			+ server.NewUser("lb" + Guid.NewGuid().ToString("N").Substring(0, 8)) + "\" }");
+		string[] s = Screens(ToMap + "click btn_Menu\nclick btn_Leaderboard\nwait 1\nclick Leaderboard_btn_nextStage\nclick Leaderboard_btn_Close\nwait 1\n"
+			+ "click btn_Leaderboard\nwait 1\nshow", prefs);
+		Assert.Contains("text Leaderboard_stageText: Forest", s[0]);
+		Assert.Contains("button Leaderboard_btn_nextStage", s[0]);
+		Assert.DoesNotContain("Leaderboard_btn_prevStage", s[0]);
+	}
 }
 
 // DataController.SynchronizeAccountData at login (a saved token makes the map fetch the profile), in this process so

@@ -72,6 +72,28 @@ public class TitleAndMapTests
 	}
 
 	[Fact]
+	public void Job4_MapMovesToAndFromTheFifthStage()
+	{
+		string o = HostRun.Run(ToMap + "click Move_UP\nwait 6\nclick Move_UP\nwait 6\nclick Move_UP\nwait 6\nclick Move_UP\nwait 6\nshow\n"
+			+ "click Move_DOWN\nwait 6\nshow", HostRun.Save(stages: 5));
+		Clean(o);
+		string[] screens = o.Split("(end of screen)");
+		Assert.Contains("text levelText: City", screens[0]);
+		Assert.Contains("text levelText: Snowy Tops", screens[1]);
+	}
+
+	[Fact]
+	public void Job6_ShopWorksAfterARunStartedWhileItsScreenAnimated()
+	{
+		string o = HostRun.Run(ToMap + "click btn_Shortcut_Costumes\nwait 2\nkey Escape\nclick playButton\nwait 3\nclick btn_Menu\nclick btn_ExitToMap\n"
+			+ "click Button_YES\nwait 2\nclick btn_EndFirstNext\nclick EndBackToMap\nwait 2\nclick btn_Shortcut_Gear\nwait 2\nclick btn_starshopBack\n"
+			+ "wait 2\nclick btn_starshopBack\nwait 2\nshow", HostRun.Save());
+		Clean(o);
+		Assert.Contains("button btn_Shortcut_Gear", o);
+		Assert.DoesNotContain("btn_starshopBack", o.Substring(o.LastIndexOf("text levelText")));
+	}
+
+	[Fact]
 	public void Job5_MenuStatsCreditsAndOptionsKept()
 	{
 		string prefs = HostRun.Save();
@@ -221,5 +243,85 @@ public class CostumeRotateTests
 		EngineHost.Step(1f / 30f);
 		Assert.InRange((turned - before + 360f) % 360f, 80f, 140f);
 		Assert.Equal(turned, after, 2);
+	}
+}
+
+// Menus queued with the slide-out or with animated children, the map's sway and notices the map has no window for:
+// the host's scenes and loop run in this process, so a test can queue them as the game's scripts do and read the objects.
+[Collection("Statics")]
+public class MapAnimationTests
+{
+	// Opens the map from a returning player's save, runs the check, then leaves no kept objects or costume counter behind.
+	static void OnMap(System.Action check)
+	{
+		EngineHost.UsePrefsFile(HostRun.Save());
+		RunzeeCostume.resetIndex();	// the costume list is built at every start, numbered by a static counter
+		Host.Program.Start();
+		try {
+			Assert.True(Host.Program.Command("click title_btn_continue"));
+			Assert.True(Host.Program.Command("wait 1"));
+			check();
+		} finally {
+			foreach (string kept in new[] { "Player", "DataController", "EventSystem" })
+				Object.Destroy(GameObject.Find(kept));
+			EngineHost.Step(1f / 30f);
+			RunzeeCostume.resetIndex();
+		}
+	}
+
+	[Fact]
+	public void SlideTopOutMovesTheMenuUpThenHidesIt()
+	{
+		OnMap(() => {
+			GameObject menu = DataController.stageControl.StarShop_InitialScreen;
+			menu.SetActive(true);
+			Vector3 start = menu.transform.position;
+			MenuController.Queue(menu, MenuController.WINDOW_TYPE_SLIDE_TOP_OUT);
+			Host.Program.Command("wait 0.4");
+			Assert.True(menu.transform.position.y > start.y + 100f);
+			Host.Program.Command("wait 1");
+			Assert.False(menu.activeSelf);
+			Assert.Equal(start.y, menu.transform.position.y, 2);
+		});
+	}
+
+	[Fact]
+	public void CenterShrinkWithChildrenGivesThemBackTheirScales()
+	{
+		OnMap(() => {
+			Transform menu = DataController.stageControl.StarShop_InitialScreen.transform;
+			menu.gameObject.SetActive(true);
+			menu.GetChild(0).localScale = new Vector3(0.8f, 0.6f, 1f);
+			MenuController.Queue(menu.gameObject, MenuController.WINDOW_TYPE_CENTER_SHRINK, 0.3f, true);
+			Host.Program.Command("wait 1");
+			Assert.False(menu.gameObject.activeSelf);
+			Assert.Equal(new Vector3(0.8f, 0.6f, 1f), menu.GetChild(0).localScale);
+		});
+	}
+
+	[Fact]
+	public void SwayKeepsTheHeadingOfTheMapsScenery()
+	{
+		OnMap(() => {
+			Transform tree = GameObject.Find("Tree_0").transform;
+			tree.localRotation = Quaternion.Euler(0f, 30f, 0f);
+			for (int i = 0; i < 10; i++) {
+				EngineHost.Step(1f / 30f);
+				Assert.InRange(tree.localEulerAngles.y, 29.9f, 30.1f);
+			}
+		});
+	}
+
+	[Fact]
+	public void StarsNoticeOnTheMapIsDroppedAndTheNextShows()
+	{
+		OnMap(() => {
+			RZ_Notification.Add(DataController.NOTIFY_COUNTER_STARS, "x 1");
+			RZ_Notification.Add(DataController.NOTIFY_TEXT_TOP, "next notice");
+			Host.Program.Command("wait 1");
+			GameObject top = GameObject.Find("Top_Notification");
+			Assert.NotNull(top);
+			Assert.Equal("next notice", top.transform.FindChild("text").GetComponent<UnityEngine.UI.Text>().text);
+		});
 	}
 }
