@@ -180,20 +180,17 @@ public class AccountSyncTests : IClassFixture<AccountServer>
 		File.WriteAllText(prefs, "{ \"HasData\": 1, \"Gender\": 0, \"CompletedIntro\": 1, \"soomla.balance.id_currency_star\": \"" + localStars
 			+ "\", \"soomla.kv.ZalverenToken\": \"" + token + "\" }");
 		Environment.SetEnvironmentVariable("API_BASE", server.Base);
-		EngineHost.UsePrefsFile(prefs);
-		RunzeeCostume.resetIndex();	// the costume list is built at every start, numbered by a static counter
+		int local = 0;
 		try {
-			Host.Program.Start();
-			foreach (string line in new[] { "click title_btn_continue", "wait 1" }.Concat(then))
-				Assert.True(Host.Program.Command(line));
-			look?.Invoke();
-			return (RunzeeStoreAssets.STAR_CURRENCY.GetBalance(), server.Call("/runzee/user", token).getInt("stars"));
+			HostRun.OnMap(prefs, () => {
+				foreach (string line in then)
+					Assert.True(Host.Program.Command(line));
+				look?.Invoke();
+				local = RunzeeStoreAssets.STAR_CURRENCY.GetBalance();
+			});
+			return (local, server.Call("/runzee/user", token).getInt("stars"));
 		} finally {
-			// Leave no kept objects, costume counter or server address behind for other tests in this process.
-			foreach (string kept in new[] { "Player", "DataController", "EventSystem" })
-				UnityEngine.Object.Destroy(GameObject.Find(kept));
-			EngineHost.Step(1f / 30f);
-			RunzeeCostume.resetIndex();
+			// Leave no server address behind for other tests in this process.
 			Environment.SetEnvironmentVariable("API_BASE", null);
 		}
 	}

@@ -1,8 +1,11 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using UnityEngine;
+using Xunit;
 
-// Runs the host (the engine's part) as its own process, the way a player starts the game, and returns what it prints.
+// Runs the host (the engine's part) as its own process, the way a player starts the game, and returns what it prints;
+// or, for tests that read the scripts' state, in this process.
 public static class HostRun
 {
 	public static string TempPrefs ()
@@ -17,6 +20,25 @@ public static class HostRun
 		File.WriteAllText (path, "{ \"HasData\": 1, \"Gender\": 0, \"CompletedIntro\": 1, \"ControlType\": 1, \"soomla.balance.id_currency_star\": \""
 			+ stars + "\", \"soomla.kv.e_StagesUnlocked\": \"" + stages + "\" }");
 		return path;
+	}
+
+	// Starts the host in this process on the stage map of the given save and runs the check there; then leaves no kept
+	// objects or costume counter behind for other tests in this process.
+	public static void OnMap (string prefs, Action check)
+	{
+		EngineHost.UsePrefsFile (prefs);
+		RunzeeCostume.resetIndex ();	// the costume list is built at every start, numbered by a static counter
+		try {
+			Host.Program.Start ();
+			Assert.True (Host.Program.Command ("click title_btn_continue"));
+			Assert.True (Host.Program.Command ("wait 1"));
+			check ();
+		} finally {
+			foreach (string kept in new[] { "Player", "DataController", "EventSystem" })
+				UnityEngine.Object.Destroy (GameObject.Find (kept));
+			EngineHost.Step (1f / 30f);
+			RunzeeCostume.resetIndex ();
+		}
 	}
 
 	public static string Run (string commands, string prefsFile = null, int seed = 1, string apiBase = null)

@@ -225,24 +225,19 @@ public class CostumeRotateTests
 	{
 		string prefs = HostRun.TempPrefs();
 		File.WriteAllText(prefs, "{ \"HasData\": 1, \"Gender\": 0, \"CompletedIntro\": 1 }");
-		EngineHost.UsePrefsFile(prefs);
-		Host.Program.Start();
-		foreach (string line in new[] { "click title_btn_continue", "wait 1", "click btn_Shortcut_Costumes" })
-			Assert.True(Host.Program.Command(line));
-		Transform preview = GameObject.Find("StarShop_CostumePlayer").transform;
-		float before = preview.rotation.eulerAngles.y;
-		Host.Program.Command("press StarShop_Costume_BTN_RotateLeft");
-		Host.Program.Command("wait 1");
-		Host.Program.Command("release StarShop_Costume_BTN_RotateLeft");
-		float turned = preview.rotation.eulerAngles.y;
-		Host.Program.Command("wait 1");
-		float after = preview.rotation.eulerAngles.y;
-		// Leave no kept objects behind for other tests in this process.
-		foreach (string kept in new[] { "Player", "DataController", "EventSystem" })
-			Object.Destroy(GameObject.Find(kept));
-		EngineHost.Step(1f / 30f);
-		Assert.InRange((turned - before + 360f) % 360f, 80f, 140f);
-		Assert.Equal(turned, after, 2);
+		HostRun.OnMap(prefs, () => {
+			Assert.True(Host.Program.Command("click btn_Shortcut_Costumes"));
+			Transform preview = GameObject.Find("StarShop_CostumePlayer").transform;
+			float before = preview.rotation.eulerAngles.y;
+			Host.Program.Command("press StarShop_Costume_BTN_RotateLeft");
+			Host.Program.Command("wait 1");
+			Host.Program.Command("release StarShop_Costume_BTN_RotateLeft");
+			float turned = preview.rotation.eulerAngles.y;
+			Host.Program.Command("wait 1");
+			float after = preview.rotation.eulerAngles.y;
+			Assert.InRange((turned - before + 360f) % 360f, 80f, 140f);
+			Assert.Equal(turned, after, 2);
+		});
 	}
 }
 
@@ -251,22 +246,10 @@ public class CostumeRotateTests
 [Collection("Statics")]
 public class MapAnimationTests
 {
-	// Opens the map from a returning player's save, runs the check, then leaves no kept objects or costume counter behind.
+	// Opens the map from a returning player's save and runs the check there.
 	static void OnMap(System.Action check)
 	{
-		EngineHost.UsePrefsFile(HostRun.Save());
-		RunzeeCostume.resetIndex();	// the costume list is built at every start, numbered by a static counter
-		Host.Program.Start();
-		try {
-			Assert.True(Host.Program.Command("click title_btn_continue"));
-			Assert.True(Host.Program.Command("wait 1"));
-			check();
-		} finally {
-			foreach (string kept in new[] { "Player", "DataController", "EventSystem" })
-				Object.Destroy(GameObject.Find(kept));
-			EngineHost.Step(1f / 30f);
-			RunzeeCostume.resetIndex();
-		}
+		HostRun.OnMap(HostRun.Save(), check);
 	}
 
 	[Fact]
