@@ -696,6 +696,7 @@ public class DataController : MonoBehaviour
 		
 		if( !string.IsNullOrEmpty(serverCom.error) )
         {
+			RZ_Notification.Add(NOTIFY_ERROR_CENTER, "Failed to contact the server: "+serverCom.error);
         }
 		else
 		{

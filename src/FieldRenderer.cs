@@ -636,9 +636,9 @@ public class FieldRenderer : MonoBehaviour {
 				shadow.transform.localPosition = newPosition;
 				shadow.GetComponent<AutoDestroy>().side = sneak;
 				
-				// Layer 18 marks star powerups, whose shadow is handled by StarSmack instead of
-				// PowerupSmack.
-				if(powerup.layer == 18) {
+				// The Star tag marks star powerups, whose shadow is handled by StarSmack instead of
+				// PowerupSmack. Their layer is no mark: it is set to 15 below and by AutoDestroy.
+				if(powerup.tag == "Star") {
 					powerup.GetComponent<StarSmack>().setShadow(shadow);
 				} else {
 					powerup.GetComponent<PowerupSmack>().setShadow(shadow);

@@ -182,7 +182,7 @@ public class TitleAndMapTests
 	{
 		string o = HostRun.Run(ToMap + "click btn_Menu\nclick btn_Login\ntype ZalverenAccountLogin_InputUsername runner\n"
 			+ "type ZalverenAccountLogin_InputPassword secret\nclick ZalverenAccountLogin_btnLogin\nwait 1\nshow\nclick Button\n"
-			+ "click ZalverenAccountLogin_btnCancel\nclick ZalverenAccountChoice_Signup\nclick ZalverenAccountSignup_btnCreate\nshow\nclick Button\n"
+			+ "click ZalverenAccountLogin_btnCancel\nclick ZalverenAccountChoice_Signup\nwait 1\nclick Button\nclick ZalverenAccountSignup_btnCreate\nshow\nclick Button\n"
 			+ "type ZalverenAccountSignup_InputUsername runner\ntype ZalverenAccountSignup_InputPassword secret\n"
 			+ "type ZalverenAccountSignup_InputEmail a@b.example\ntype ZalverenAccountSignup_InputConfirmEmail c@d.example\n"
 			+ "click ZalverenAccountSignup_btnCreate\nshow", HostRun.Save(), apiBase: "http://127.0.0.1:9");
