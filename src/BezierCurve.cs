@@ -59,7 +59,7 @@ public class BezierCurve : MonoBehaviour
         pointsCenter[1].z = TorvonoEngine.zMaxDist/2f;
         pointsCenter[2].x = TorvonoEngine.xOffset;
         pointsCenter[2].z = TorvonoEngine.zMaxDist;
-        CurveLength = GetLength(-3);
+        CurveLength = GetLength(LANE_CENTER);
 		CurveUnit = 1f/CurveLength;
 	}
 
@@ -79,7 +79,7 @@ public class BezierCurve : MonoBehaviour
 	{
 		Vector3[] curve = null;
 		switch(whichCurve){
-		case -3: 
+		case LANE_CENTER: 
 			curve = pointsCenter;
 			break;
 		}

@@ -35,7 +35,7 @@ public class BoulderController : MonoBehaviour {
 		if(distanceFromPlayer<0f){
 			distanceFromPlayer=0f;
 		}
-		shadowMaxSize = (boulderType==351)?4f:2f;
+		shadowMaxSize = (boulderType==DataController.TYPE_BOULDER_LARGE)?4f:2f;
 	}
 	
 	// Update is called once per frame

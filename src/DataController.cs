@@ -318,27 +318,27 @@ public class DataController : MonoBehaviour
 	public static void InitCostumes()
 	{
 		CostumeMaleData = new RunzeeCostume[6];
-		CostumeMaleData[0] = new RunzeeCostume(0, false, 0, null, 
+		CostumeMaleData[0] = new RunzeeCostume(Gender_MALE, false, 0, null, 
 			"Textures/Costumes/Male/ZalverenMan", "Zalveren Man", 
 			RunzeeStoreAssets.COSTUME_MALE_DEFAULT, null
 		);
-		CostumeMaleData[1] = new RunzeeCostume(0, false, 3, null, 
+		CostumeMaleData[1] = new RunzeeCostume(Gender_MALE, false, 3, null, 
 			"Textures/Costumes/Male/PumpkinFace", "Pumpkin Face", 
 			RunzeeStoreAssets.COSTUME_MALE_PUMPKINFACE, "male_halloween_pumpkinhead"
 		);
-		CostumeMaleData[2] = new RunzeeCostume(0, false, 0, null, 
+		CostumeMaleData[2] = new RunzeeCostume(Gender_MALE, false, 0, null, 
 			"Textures/Costumes/Male/Skully", "Skully", 
 			RunzeeStoreAssets.COSTUME_MALE_SKULLY, "male_halloween_skeleton"
 		);
-		CostumeMaleData[3] = new RunzeeCostume(0, false, 0, null, 
+		CostumeMaleData[3] = new RunzeeCostume(Gender_MALE, false, 0, null, 
 			"Textures/Costumes/Male/Knight", "Brave Hero", 
 			RunzeeStoreAssets.COSTUME_MALE_BRAVEHERO, "male_halloween_knight"
 		);
-		CostumeMaleData[4] = new RunzeeCostume(0, false, 0, null, 
+		CostumeMaleData[4] = new RunzeeCostume(Gender_MALE, false, 0, null, 
 			"Textures/Costumes/Male/Mummy", "Tutanze", 
 			RunzeeStoreAssets.COSTUME_MALE_TUTANZE, "male_halloween_mummy"
 		);
-		CostumeMaleData[5] = new RunzeeCostume(0, false, 0, null, 
+		CostumeMaleData[5] = new RunzeeCostume(Gender_MALE, false, 0, null, 
 			"Textures/Costumes/Male/Ninja", "Whisper", 
 			RunzeeStoreAssets.COSTUME_MALE_WHISPER, "male_halloween_ninja"
 		);
@@ -346,15 +346,15 @@ public class DataController : MonoBehaviour
 		RunzeeCostume.resetIndex();
 		
 		CostumeFemaleData = new RunzeeCostume[3];
-		CostumeFemaleData[0] = new RunzeeCostume(1, false, 4, null, 
+		CostumeFemaleData[0] = new RunzeeCostume(Gender_FEMALE, false, 4, null, 
 			"Textures/Costumes/Female/PinkyPam", "Pinky Pam", 
 			RunzeeStoreAssets.COSTUME_FEMALE_DEFAULT, null
 		);
-		CostumeFemaleData[1] = new RunzeeCostume(1, false, 1, null, 
+		CostumeFemaleData[1] = new RunzeeCostume(Gender_FEMALE, false, 1, null, 
 			"Textures/Costumes/Female/Amazon", "Amazonian", 
 			RunzeeStoreAssets.COSTUME_FEMALE_AMAZONIAN, "female_halloween_amazonian"
 		);
-		CostumeFemaleData[2] = new RunzeeCostume(1, true, -1, "Models/Witch",
+		CostumeFemaleData[2] = new RunzeeCostume(Gender_FEMALE, true, -1, "Models/Witch",
 			"Textures/Costumes/Female/Witch", "Grunzilda",
 			RunzeeStoreAssets.COSTUME_FEMALE_GRUNZILDA, "female_halloween_witch"
 		);
@@ -388,7 +388,7 @@ public class DataController : MonoBehaviour
 		if (GearUnlocked == null)
 		{
 			GearUnlocked = new int[TOTAL_GEAR];
-			GearID = new string[6,4];
+			GearID = new string[TOTAL_GEAR,4];
 			GearID[GEAR_JETSHOES,0] = "id_gear_jet_shoes";
 			GearID[GEAR_JETSHOES,1] = "id_gear_jet_shoes_LEVEL_1";
 			GearID[GEAR_JETSHOES,2] = "id_gear_jet_shoes_LEVEL_2";
@@ -673,7 +673,7 @@ public class DataController : MonoBehaviour
 		//reset costumes to default
 		CostumeBoy = 0;
 		CostumeGirl = 0;
-		EquipCostume((Gender == 0) ? CostumeMaleData[0] : CostumeFemaleData[0]);
+		EquipCostume((Gender == Gender_MALE) ? CostumeMaleData[0] : CostumeFemaleData[0]);
 		if (Application.loadedLevelName == "LevelSelect")
 			stageControl.RefreshPlayerCostume();
 		
@@ -700,8 +700,8 @@ public class DataController : MonoBehaviour
         }
 		else
 		{
-			JSONObject foo = new JSONObject(serverCom.text);
-			temporaryToken = foo.getJSONObject("data").getJSONObject("token").getString("access_token");
+			JSONObject response = new JSONObject(serverCom.text);
+			temporaryToken = response.getJSONObject("data").getJSONObject("token").getString("access_token");
 		}
 	}
 	
@@ -733,10 +733,10 @@ public class DataController : MonoBehaviour
 		}
 		else
 		{
-			JSONObject foo = new JSONObject(serverCom.text);
-			if (foo.getJSONObject("data").getJSONObject("user").getInt("success") == 1)
+			JSONObject response = new JSONObject(serverCom.text);
+			if (response.getJSONObject("data").getJSONObject("user").getInt("success") == 1)
 			{
-				accessToken = foo.getJSONObject("data").getJSONObject("token").getString("access_token");
+				accessToken = response.getJSONObject("data").getJSONObject("token").getString("access_token");
 				SaveData();
 				
 				justLoggedOn = true;
@@ -744,7 +744,7 @@ public class DataController : MonoBehaviour
 			}
 			else
 			{
-				string error = foo.getJSONObject("data").getJSONObject("user").getString("error");
+				string error = response.getJSONObject("data").getJSONObject("user").getString("error");
 				RZ_Notification.Add(NOTIFY_ERROR_CENTER, char.ToUpper(error.First())+error.Substring(1));
 			}
 		}
@@ -1120,17 +1120,17 @@ public class DataController : MonoBehaviour
 			}
 		}
 		
-		JSONObject jsCosts = data.getJSONObject("unlocked").getJSONObject("costumes");
+		JSONObject jsCostumes = data.getJSONObject("unlocked").getJSONObject("costumes");
 
-		if (jsCosts != null)
+		if (jsCostumes != null)
 		{
 			
 			for (int i = 1; i < CostumeMaleData.Length; i++)
 			{
 				string id = CostumeMaleData[i].getServerID();
-				if (jsCosts.has(id))
+				if (jsCostumes.has(id))
 				{
-					int units = jsCosts.getInt(id);
+					int units = jsCostumes.getInt(id);
 					if (units == 0 && CostumeMaleData[i].getVirtualGood().GetBalance() > 0)
 					{
 						thisData.StartCoroutine(ePostCostumeUnlock(id));
@@ -1147,9 +1147,9 @@ public class DataController : MonoBehaviour
 			for (int i = 1; i < CostumeFemaleData.Length; i++)
 			{
 				string id = CostumeFemaleData[i].getServerID();
-				if (jsCosts.has(id))
+				if (jsCostumes.has(id))
 				{
-					int units = jsCosts.getInt(id);
+					int units = jsCostumes.getInt(id);
 					if (units == 0 && CostumeFemaleData[i].getVirtualGood().GetBalance() > 0)
 					{
 						thisData.StartCoroutine(ePostCostumeUnlock(id));
@@ -1222,7 +1222,7 @@ public class DataController : MonoBehaviour
 				StatTracker.setAttemptedRuns(statTemp.optLong("attemptedRuns"));
 				StatTracker.setDistanceRan(statTemp.optLong("distanceRan"));
 				StatTracker.setTimeInGame(statTemp.optLong("timeInGame"));
-				for (int i = 1; i <= 4; i++)
+				for (int i = 1; i <= TOTAL_STAGES; i++)
 				{
 					StatTracker.setAttemptedRunsOnStage(i, statTemp.optLong("attemptedRunsOnStage_"+i.ToString()));
 					StatTracker.setDistanceRanOnStage(i, statTemp.optLong("distanceRanOnStage_"+i.ToString()));
@@ -1233,7 +1233,7 @@ public class DataController : MonoBehaviour
 				
 			}
 			
-			CostumeSelected = (Gender == 0) ? CostumeMaleData[CostumeBoy] : CostumeFemaleData[CostumeGirl];
+			CostumeSelected = (Gender == Gender_MALE) ? CostumeMaleData[CostumeBoy] : CostumeFemaleData[CostumeGirl];
 			
 			deviceUniqueID = inventory.getString("deviceSyncID");
 			
@@ -1539,7 +1539,7 @@ public class DataController : MonoBehaviour
 		byte g = byte.Parse(hex.Substring(2,2), System.Globalization.NumberStyles.HexNumber);
 		byte b = byte.Parse(hex.Substring(4,2), System.Globalization.NumberStyles.HexNumber);
 		
-		return new Color32(r,g,b,(byte)255);
+		return new Color32(r,g,b,255);
 	}
 		
 	public SkinnedMeshRenderer[] CostumeMesh;

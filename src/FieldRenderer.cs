@@ -395,15 +395,13 @@ public class FieldRenderer : MonoBehaviour {
 				} else {
 					// twitch game design - :>
 					int plim = DataController.PatternLimits [DataController.CurrentLevel - 1, Mathf.Min (DataController.SubStagePatternLimit [DataController.CurrentLevel - 1], DataController.CurrentSubLevel) - 1];
-					int pr = (int)(Random.value * plim);
-					pTest = GroundGenerator.CurrentLevelSet [pr];
+					pTest = GroundGenerator.CurrentLevelSet [(int)(Random.value * plim)];
 
 					if (pTest != GroundGenerator.curPattern) {	// not same pattern as before
 						
 						// is there a battery in play?
-						if ((TorvonoEngine.timeGenBattery + 10) <= TorvonoEngine.gameTime) {
-							int rand = (int) (Random.value * 100);
-							if (rand < 4) {
+						if ((TorvonoEngine.timeGenBattery + TorvonoEngine.delayTimeBattery) <= TorvonoEngine.gameTime) {
+							if ((int) (Random.value * 100) < 4) {
 								LevelPattern p = GroundGenerator.GetBatteryPattern (0);
 								if (GroundGenerator.curPattern != p) {
 									okay = true;
@@ -442,16 +440,16 @@ public class FieldRenderer : MonoBehaviour {
 		for(int c=0; c<columns; c++) {
 			bool unOccupied = false;
 
-			GameObject leftObj = null;
+			GameObject obstacle = null;
 			GameObject pin = null;
 			GameObject powerup = null;
 			GameObject detail = null;
 
 			int c2 = DataController.MirroredPattern ? (columns - 1) - c : c;
 			// Maps columns 0, 1 and 2 to side -1, 0 and 1, which gives x offsets of -2, 0 and 2.
-			int sneak = (c - 1) < 0 ? -1 : (c - 1) > 0 ? 1 : 0;
+			int side = (c - 1) < 0 ? LEFT : (c - 1) > 0 ? RIGHT : CENTER;
 
-			newPosition.x = sneak * 2;
+			newPosition.x = side * 2;
 			newPosition.z = 0;
 			// rotation for mirrored stuff? 
 			Quaternion rotation = Quaternion.identity;
@@ -470,37 +468,37 @@ public class FieldRenderer : MonoBehaviour {
 						// Picks at random which side of the field the truck scenery fills. The
 						// scenery switch below reads this choice.
 						isLeft = (((int) (Random.value * 2)) == 1);
-						sceneStyle = 301;
+						sceneStyle = DataController.TYPE_OBSTACLE_SPECIAL_STAMPEDE;
 					} // special case
 					break;
 				case 4:
 					// std ship
 					if(obstacle_id == 5 || obstacle_id == 6) {	// aquarium special
 						isSpecial = true;
-						sceneStyle = 303;
+						sceneStyle = DataController.TYPE_OBSTACLE_SPECIAL_SNOWBALL;
 
-						leftObj = objGen.cur_obstacles_pool[obstacle_id - 1].GetObject();
+						obstacle = objGen.cur_obstacles_pool[obstacle_id - 1].GetObject();
 
 						// The aquarium obstacle is placed in world space rather than parented to
 						// the row, and without the fractional scroll offset.
 						newPosition.z = -10.5f + (TorvonoEngine.groundRows * 3f);
-						leftObj.transform.position = newPosition;
-						leftObj.GetComponent<AutoDestroy>().side = sneak;
-						leftObj.SetActive(true);
-						leftObj.layer = 15;
+						obstacle.transform.position = newPosition;
+						obstacle.GetComponent<AutoDestroy>().side = side;
+						obstacle.SetActive(true);
+						obstacle.layer = 15;
 					} // special case
 					break;
 				} // level specific
 				
 				if(!isSpecial) {
-					leftObj = objGen.cur_obstacles_pool[obstacle_id - 1].GetObject();
+					obstacle = objGen.cur_obstacles_pool[obstacle_id - 1].GetObject();
 
-					leftObj.transform.SetParent((o.transform));
-					leftObj.transform.localPosition = newPosition;
-					leftObj.transform.rotation = rotation;
-					leftObj.GetComponent<AutoDestroy>().side = sneak;
-					leftObj.SetActive(true);
-					leftObj.layer = 15;
+					obstacle.transform.SetParent((o.transform));
+					obstacle.transform.localPosition = newPosition;
+					obstacle.transform.rotation = rotation;
+					obstacle.GetComponent<AutoDestroy>().side = side;
+					obstacle.SetActive(true);
+					obstacle.layer = 15;
 				} // not special case
 			} // not empty
 
@@ -508,24 +506,24 @@ public class FieldRenderer : MonoBehaviour {
 			float pin_id = GroundGenerator.curPattern.Pins[GroundGenerator.patternRow, c2];
 			if(pin_id > 0) {
 
-				int p = (int) (pin_id + 200);
+				int pinType = (int) (pin_id + DataController.TYPE_PIN);
 				// The fractional part of a pin id encodes height: 0.3 adds 3 + 1 = 4 units. Note
 				// that newPosition.y is not reset per column, so heights build up across the row.
 				newPosition.y += ((pin_id - (int)pin_id) * 10) + 1;
 
 				// object
 				int r = (int) (Random.value * 1000);
-				switch(p) {
-				case 201:
+				switch(pinType) {
+				case DataController.TYPE_PIN_GREENIE:
 					// r is drawn from 0 to 999. Above 50 gives the common pin, and gear 5 raises
 					// that bar to 100. Between 26 and 50 gives the second pin type, and the rare
 					// low rolls give multipliers and lives.
-					if(r > (50 + (DataController.GearEquipped == 5 ? 50 : 0))) {
+					if(r > (50 + (DataController.GearEquipped == DataController.GEAR_MYSTERYMAC ? 50 : 0))) {
 						pin = pinGen.pinPool[0].GetObject();
 					} else if(r > 25) {
 						pin = pinGen.pinPool[1].GetObject();
 					} else if(r >= 15) {	// multiplier bonus
-						if((TorvonoEngine.timeGenMultiplier + 5) <= TorvonoEngine.gameTime) {
+						if((TorvonoEngine.timeGenMultiplier + TorvonoEngine.delayTimeMultiplier) <= TorvonoEngine.gameTime) {
 							TorvonoEngine.timeGenMultiplier = TorvonoEngine.gameTime;
 							// Offers the next multiplier tier, capped so that pool index 4 is the
 							// highest.
@@ -537,7 +535,7 @@ public class FieldRenderer : MonoBehaviour {
 					} else {	// life powerup
 						// Lives are limited to one every 15 seconds of game time. Rolls that come
 						// too soon fall back to the common pin.
-						if((TorvonoEngine.timeGenPowerup + 15) <= TorvonoEngine.gameTime) {	// powerups every 15 seconds
+						if((TorvonoEngine.timeGenPowerup + TorvonoEngine.delayTimePowerup) <= TorvonoEngine.gameTime) {	// powerups every 15 seconds
 							TorvonoEngine.timeGenPowerup = TorvonoEngine.gameTime;
 							if(r >= 4) {
 								pin = pinGen.pinPool[5].GetObject();
@@ -549,7 +547,7 @@ public class FieldRenderer : MonoBehaviour {
 						}
 					}
 					break;
-				case 202:
+				case DataController.TYPE_PIN_MYSTERY:
 					pin = pinGen.pinPool[1].GetObject();
 					break;
 				default:
@@ -560,7 +558,7 @@ public class FieldRenderer : MonoBehaviour {
 				pin.transform.SetParent((o.transform));
 				pin.transform.localPosition = newPosition;
 				pin.transform.rotation = rotation;
-				pin.GetComponent<AutoDestroy>().side = sneak;
+				pin.GetComponent<AutoDestroy>().side = side;
 				pin.SetActive(true);
 				pin.layer = 15;
 
@@ -573,14 +571,14 @@ public class FieldRenderer : MonoBehaviour {
 				shadow.transform.SetParent((o.transform));
 				shadow.transform.localPosition = newPosition;
 
-				shadow.GetComponent<AutoDestroy>().side = sneak;
+				shadow.GetComponent<AutoDestroy>().side = side;
 				pin.GetComponent<PinSmack>().setShadow(shadow);
 
 				shadow.SetActive(true);
 				shadow.layer = 15;
 			}
 
-			if(DataController.CurrentLevel == 1 || leftObj == null || unOccupied) {
+			if(DataController.CurrentLevel == 1 || obstacle == null || unOccupied) {
 				switch(DataController.CurrentLevel) {
 				case 1:
 					// details
@@ -588,7 +586,7 @@ public class FieldRenderer : MonoBehaviour {
 					detail.transform.SetParent((o.transform));
 					detail.transform.localPosition = newPosition;
 					detail.transform.rotation = rotation;
-					detail.GetComponent<AutoDestroy>().side = sneak;
+					detail.GetComponent<AutoDestroy>().side = side;
 					detail.SetActive(true);
 					detail.layer = 15;
 					break;
@@ -598,7 +596,7 @@ public class FieldRenderer : MonoBehaviour {
 						detail.transform.SetParent((o.transform));
 						detail.transform.localPosition = newPosition;
 						detail.transform.rotation = rotation;
-						detail.GetComponent<AutoDestroy>().side = sneak;
+						detail.GetComponent<AutoDestroy>().side = side;
 						detail.SetActive(true);
 						detail.layer = 15;
 					}
@@ -609,7 +607,7 @@ public class FieldRenderer : MonoBehaviour {
 						detail.transform.SetParent((o.transform));
 						detail.transform.localPosition = newPosition;
 						detail.transform.rotation = rotation;
-						detail.GetComponent<AutoDestroy>().side = sneak;
+						detail.GetComponent<AutoDestroy>().side = side;
 						detail.SetActive(true);
 						detail.layer = 15;
 					}
@@ -634,7 +632,7 @@ public class FieldRenderer : MonoBehaviour {
 				newPosition.y = 0.25f;
 				shadow.transform.SetParent((o.transform));
 				shadow.transform.localPosition = newPosition;
-				shadow.GetComponent<AutoDestroy>().side = sneak;
+				shadow.GetComponent<AutoDestroy>().side = side;
 				
 				// The Star tag marks star powerups, whose shadow is handled by StarSmack instead of
 				// PowerupSmack. Their layer is no mark: it is set to 15 below and by AutoDestroy.
@@ -646,7 +644,7 @@ public class FieldRenderer : MonoBehaviour {
 				shadow.SetActive(true);
 				
 				// smack collision script
-				powerup.GetComponent<AutoDestroy>().side = sneak;
+				powerup.GetComponent<AutoDestroy>().side = side;
 				powerup.SetActive(true);
 				powerup.layer = 15;
 			}
@@ -677,7 +675,7 @@ public class FieldRenderer : MonoBehaviour {
 			break;
 		case 2:							
 			if(isSpecial) {
-				if(sceneStyle == 301) {					
+				if(sceneStyle == DataController.TYPE_OBSTACLE_SPECIAL_STAMPEDE) {					
 					if(isLeft) {
 						tmpL = 2;
 						// A negative index skips the scenery on that side, so the truck's scenery
@@ -716,7 +714,7 @@ public class FieldRenderer : MonoBehaviour {
 			
 			newPosition.x = -6f;
 			scene.transform.position = newPosition;
-			scene.GetComponent<AutoDestroy>().side = -2;
+			scene.GetComponent<AutoDestroy>().side = ScrollToCamera.SCENE_LEFT;
 			
 			scene.SetActive(true);
 			scene.layer = 15;
@@ -727,7 +725,7 @@ public class FieldRenderer : MonoBehaviour {
 			
 			newPosition.x = 6f;
 			scene.transform.position = newPosition;
-			scene.GetComponent<AutoDestroy>().side = 2;
+			scene.GetComponent<AutoDestroy>().side = ScrollToCamera.SCENE_RIGHT;
 			
 			scene.SetActive(true);
 			scene.layer = 15;
@@ -760,14 +758,14 @@ public class FieldRenderer : MonoBehaviour {
 			GameObject scene = sceneGen.sceneSetLeft_pool[sceneIndex].GetObject();
 			newPosition.x = -6f;
 			scene.transform.position = newPosition;
-			scene.GetComponent<AutoDestroy>().side = -2;
+			scene.GetComponent<AutoDestroy>().side = ScrollToCamera.SCENE_LEFT;
 			scene.layer = 15;
 			scene.SetActive(true);
 			
 			GameObject scene2 = sceneGen.sceneSetRight_pool[sceneIndex].GetObject();
 			newPosition.x = 6f;
 			scene2.transform.position = newPosition;
-			scene2.GetComponent<AutoDestroy>().side = 2;
+			scene2.GetComponent<AutoDestroy>().side = ScrollToCamera.SCENE_RIGHT;
 			scene2.layer = 15;
 			scene2.SetActive(true);
 

@@ -77,35 +77,35 @@ public class GrassAtlasAdjuster : MonoBehaviour
 			MeshFilter meshFilter = child.GetComponent<MeshFilter>();
 			// Reading meshFilter.mesh gives this child its own mesh instance, so changing UVs does
 			// not alter the other quads that share the asset.
-			Mesh sharedMesh = meshFilter.mesh;
+			Mesh mesh = meshFilter.mesh;
 			
 			// Random.value can return 1.0, giving 6, which matches no case and leaves the UVs
 			// unchanged.
-			int mind = (int)(Random.value * 6f);
+			int tile = (int)(Random.value * 6f);
 			
-			switch(mind)
+			switch(tile)
 			{
 				case 0:
-					sharedMesh.uv = uv_Grass1;
+					mesh.uv = uv_Grass1;
 					break;
 				case 1:
-					sharedMesh.uv = uv_Grass2;
+					mesh.uv = uv_Grass2;
 					break;
 				case 2:
-					sharedMesh.uv = uv_Grass3;
+					mesh.uv = uv_Grass3;
 					break;
 				case 3:
-					sharedMesh.uv = uv_Grass4;
+					mesh.uv = uv_Grass4;
 					break;
 				case 4:
-					sharedMesh.uv = uv_Grass5;
+					mesh.uv = uv_Grass5;
 					break;
 				case 5:
-					sharedMesh.uv = uv_Grass6;
+					mesh.uv = uv_Grass6;
 					break;
 			}
 			
-			meshFilter.mesh = sharedMesh;
+			meshFilter.mesh = mesh;
 		}
 	}
 }

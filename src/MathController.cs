@@ -5,7 +5,7 @@ public class MathController {
 	/// Sine table with one entry per 1/8 degree; Init must run before Sin or Cos, or every lookup
 	/// returns 0.
 	/// </summary>
-	static private float[] sinlut = new float[2880];
+	static private float[] sinlut = new float[lutSize];
 	private const int lutSize = 2880;
 
 	private const float degfrac = 0.0174532925f;
@@ -33,7 +33,7 @@ public class MathController {
 			// Brings the angle into (-360, 0] so the mirrored index stays in range; -90 gives
 			// index 2880-720 = 2160, sin(270) = -1.
 			for (; angle <= -360.0f; angle += 360.0f);
-			return angle = sinlut [(int)(lutSize - (int)(-angle * precision)) % lutSize];
+			return sinlut [(lutSize - (int)(-angle * precision)) % lutSize];
 		}
 		return sinlut [(int)(angle * precision) % lutSize];
 	}
@@ -42,7 +42,7 @@ public class MathController {
 			for (; angle <= -360.0f; angle += 360.0f);
 			// Cosine is read as sin(angle + 90), with the negative case mirrored the same way as
 			// Sin.
-			return angle = sinlut [(int)(lutSize - (int)(-(angle + 90) * precision)) % lutSize];
+			return sinlut [(lutSize - (int)(-(angle + 90) * precision)) % lutSize];
 		}
 		// A positive angle that overflows int when scaled can give a negative index; that case is
 		// logged and returns 0.

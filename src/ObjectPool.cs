@@ -26,10 +26,9 @@ public class ObjectPool
         pooledObject = newObj;
         for (int ii = 0; ii < pooledAmount; ++ii)
         {
-            // This local hides the pooledObject field; the field keeps the template.
-            GameObject pooledObject = (GameObject) GameObject.Instantiate(newObj);
-            pooledObject.SetActive(false);
-            pool.Add(pooledObject);
+            GameObject clone = (GameObject) GameObject.Instantiate(newObj);
+            clone.SetActive(false);
+            pool.Add(clone);
         }
     }
 
@@ -40,9 +39,9 @@ public class ObjectPool
         pooledObject = newObj;
         for (int ii = 0; ii < pooledAmount; ++ii)
         {
-            GameObject pooledObject = (GameObject)GameObject.Instantiate(newObj);
-            pooledObject.SetActive(false);
-            pool.Add(pooledObject);
+            GameObject clone = (GameObject)GameObject.Instantiate(newObj);
+            clone.SetActive(false);
+            pool.Add(clone);
         }
     }
 
@@ -62,10 +61,10 @@ public class ObjectPool
         // Growth adds a clone past pooledAmount, which GetSize and GetObjectAt do not count.
         if (willGrow)
         {
-            GameObject pooledObject = (GameObject)GameObject.Instantiate(this.pooledObject);
-            pooledObject.SetActive(false);
-            pool.Add(pooledObject);
-            return pooledObject;
+            GameObject clone = (GameObject)GameObject.Instantiate(this.pooledObject);
+            clone.SetActive(false);
+            pool.Add(clone);
+            return clone;
         }
 
         return null;

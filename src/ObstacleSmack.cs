@@ -38,7 +38,7 @@ public class ObstacleSmack : MonoBehaviour
 	
 	private static GameObject player;
 	private static Animator anim;
-	private static PlayerController controllerTest;
+	private static PlayerController playerController;
 	
 	private AudioSource soundEffect;
 	
@@ -61,7 +61,7 @@ public class ObstacleSmack : MonoBehaviour
 			zEngine = GameObject.Find("TorvonoEngine").GetComponent<TorvonoEngine>();
 			soundplayer = GameObject.Find ("Audio").GetComponent<SoundPlayer>();
 			anim = player.GetComponentInChildren<Animator>();
-			controllerTest = player.GetComponent<PlayerController>();
+			playerController = player.GetComponent<PlayerController>();
 		}
 		
 		autoDestroyer = GetComponent<AutoDestroy>();
@@ -164,15 +164,15 @@ public class ObstacleSmack : MonoBehaviour
 		
 		// Gear ids: 1 pickaxe breaks rock, 4 breaks wood, 3 non-stick ignores poop. In these cases
 		// the player keeps moving.
-		if (DataController.GearEquipped == 1 && isRock)
+		if (DataController.GearEquipped == DataController.GEAR_PICKAXE && isRock)
 		{
 			isPickAxed = true;
 		}
-		if (DataController.GearEquipped == 4 && isWood)
+		if (DataController.GearEquipped == DataController.GEAR_AXE && isWood)
 		{
 			isChopped = true;
 		}
-		if (DataController.GearEquipped == 3 && isPoop)
+		if (DataController.GearEquipped == DataController.GEAR_NOSTICK && isPoop)
 		{
 			isNonStick = true;
 		}
@@ -200,18 +200,18 @@ public class ObstacleSmack : MonoBehaviour
 			if (DataController.SFXOn)
 				soundplayer.sfx_Player_Fart.Play ();
 			
-			if (DataController.SFXOn && DataController.Gender == 0)
+			if (DataController.SFXOn && DataController.Gender == DataController.Gender_MALE)
 			{
 				soundplayer.sfx_Player_Ew_Male.Play ();
 			}
-			if (DataController.SFXOn && DataController.Gender == 1)
+			if (DataController.SFXOn && DataController.Gender == DataController.Gender_FEMALE)
 			{
 				soundplayer.sfx_Player_Ew_Female.Play ();
 			}
 			
 			TorvonoEngine.pooDrag = true;
 			TorvonoEngine.pooSmackTime = Time.time;
-			controllerTest.PooGas.Play ();
+			playerController.PooGas.Play ();
 		}
 		
 		if (!isPickAxed && !isChopped && !isNonStick)
@@ -255,7 +255,7 @@ public class ObstacleSmack : MonoBehaviour
 				}
 				// Each gear use costs 1.6 charge, 0.4 less for each level in GearUnlocked for that
 				// gear.
-				DataController.BatteryCharge -= (1.6f - 0.4f * DataController.GearUnlocked[1]);             
+				DataController.BatteryCharge -= (1.6f - 0.4f * DataController.GearUnlocked[DataController.GEAR_PICKAXE]);             
 			}
 			if (isChopped)
 			{
@@ -263,12 +263,12 @@ public class ObstacleSmack : MonoBehaviour
 				{
 					soundplayer.sfx_WoodChop.Play();
 				}
-				DataController.BatteryCharge -= (1.6f - 0.4f * DataController.GearUnlocked[4]);             
+				DataController.BatteryCharge -= (1.6f - 0.4f * DataController.GearUnlocked[DataController.GEAR_AXE]);             
 			}
 		}
 
 		// Gear 0: any hit restores normal gravity and cuts the jet fumes and their sound.
-		if (hitPlayer && DataController.GearEquipped == 0) // Jetboots Equipped
+		if (hitPlayer && DataController.GearEquipped == DataController.GEAR_JETSHOES) // Jetboots Equipped
 		{
 			PlayerController.jetPackMode = true;
 			

@@ -19,13 +19,13 @@ public class PinSmack : MonoBehaviour
 		
 		switch(pinType)
 		{
-		case 201:
+		case DataController.TYPE_PIN_GREENIE:
 			particleOBJ = GameObject.Find("ParticleGreenie");
 			break;
-		case 202:
+		case DataController.TYPE_PIN_MYSTERY:
 			particleOBJ = GameObject.Find("ParticleMystery");
 			break;
-		case 206:
+		case DataController.TYPE_PIN_BLAST:
 			particleOBJ = GameObject.Find("ParticleBlast");
 			// Unknown types fall back to the green burst, so particleOBJ is never left unset by
 			// the switch.
@@ -56,10 +56,10 @@ public class PinSmack : MonoBehaviour
 			{
 				switch (pinType)
 				{
-				case 202:
+				case DataController.TYPE_PIN_MYSTERY:
 					soundplayer.sfx_CollectMystery.Play ();
 					break;
-				case 206:
+				case DataController.TYPE_PIN_BLAST:
 					soundplayer.sfx_StarBoom.Play ();
 					break;
 				default:
@@ -87,12 +87,12 @@ public class PinSmack : MonoBehaviour
 		
 		switch (pinType)
 		{
-		case 201:
+		case DataController.TYPE_PIN_GREENIE:
 			TorvonoEngine.score += 5 * DataController.Multiplier;
 			TorvonoEngine.collectedGreenies++;
 			StatTracker.setGreeniesCaptured(StatTracker.getGreeniesCaptured() + 1);
 			break;
-		case 202:
+		case DataController.TYPE_PIN_MYSTERY:
 			// Lane from x: negative is 0, exactly zero is 1, positive is 2.
 			int laneTextIndex = (transform.position.x < 0 ? 0 : (transform.position.x == 0 ? 1 : 2));
 			
@@ -103,7 +103,7 @@ public class PinSmack : MonoBehaviour
 			TorvonoEngine.collectedMysteries++;
 			StatTracker.setMysteriesCaptured(StatTracker.getMysteriesCaptured() + 1);
 			break;
-		case 203:
+		case DataController.TYPE_PIN_MULTIPLY_2:
 			DataController.Multiplier = 2;
 			DataController.torvonoEngine.MultiplierText.text = "x2";
 			TorvonoEngine.multiplierTime = TorvonoEngine.gameTime;
@@ -112,25 +112,25 @@ public class PinSmack : MonoBehaviour
 			// bar; it does not stack.
 			DataController.torvonoEngine.MultiplierTimeBar.value = 10f;
 			break;
-		case 204:
+		case DataController.TYPE_PIN_MULTIPLY_3:
 			DataController.Multiplier = 3;
 			DataController.torvonoEngine.MultiplierText.text = "x3";
 			TorvonoEngine.multiplierTime = TorvonoEngine.gameTime;
 			DataController.torvonoEngine.MultiplierTimeBar.gameObject.SetActive(true);
 			DataController.torvonoEngine.MultiplierTimeBar.value = 10f;
 			break;
-		case 205:
+		case DataController.TYPE_PIN_MULTIPLY_4:
 			DataController.Multiplier = 4;
 			DataController.torvonoEngine.MultiplierText.text = "x4";
 			TorvonoEngine.multiplierTime = TorvonoEngine.gameTime;
 			DataController.torvonoEngine.MultiplierTimeBar.gameObject.SetActive(true);
 			DataController.torvonoEngine.MultiplierTimeBar.value = 10f;
 			break;
-		case 206:
+		case DataController.TYPE_PIN_BLAST:
 			DataController.torvonoEngine.StartBlast(this);
 			StatTracker.setBlastCapsCaptured(StatTracker.getBlastCapsCaptured() + 1);
 			break;
-		case 207:
+		case DataController.TYPE_PIN_TRAIL:
 			CaptureTrail();
 			break;
 		}
@@ -148,14 +148,14 @@ public class PinSmack : MonoBehaviour
 		StatTracker.setTrailsCaptured(StatTracker.getTrailsCaptured() + 1);
 		if (soundplayer != null && DataController.SFXOn)
 			soundplayer.sfx_CollectTrail.Play();
-		RZ_Notification.Add(1008, DataController.capturedTrails.ToString() + " / 5");
+		RZ_Notification.Add(DataController.NOTIFY_COUNTER_TRAILS, DataController.capturedTrails.ToString() + " / 5");
 		// Every fifth trail gives one star in store currency, reports it to the server, and resets
 		// the count.
 		if(DataController.capturedTrails >= 5)
 		{
 			StoreInventory.GiveItem("id_currency_star", 1);
 			DataController.Server_Stars_Add(1);
-			RZ_Notification.Add(1007, "x " + StoreInventory.GetItemBalance("id_currency_star").ToString());
+			RZ_Notification.Add(DataController.NOTIFY_COUNTER_STARS, "x " + StoreInventory.GetItemBalance("id_currency_star").ToString());
 			DataController.capturedTrails = 0;
 			StatTracker.setCompletedTrails(StatTracker.getCompletedTrails() + 1);
 			StatTracker.setStarsCaptured(StatTracker.getStarsCaptured() + 1);

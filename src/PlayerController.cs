@@ -90,13 +90,13 @@ public class PlayerController : MonoBehaviour {
 			transform.rotation = Quaternion.Euler(0, 0, 0);
 			transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 			GameObject go_poo = GameObject.Find("Particles").transform.FindChild("PooGas").gameObject;
-			GameObject go_trip = GameObject.Find("Particles").transform.FindChild("JetFumes").gameObject;
+			GameObject go_jet = GameObject.Find("Particles").transform.FindChild("JetFumes").gameObject;
 
 			PooGas = go_poo.GetComponent<ParticleSystem>();
-			JetFumes = go_trip.GetComponent<ParticleSystem>();
+			JetFumes = go_jet.GetComponent<ParticleSystem>();
 			// The particles are parented to the player so they follow it.
 			go_poo.transform.parent = gameObject.transform;
-			go_trip.transform.parent = gameObject.transform;
+			go_jet.transform.parent = gameObject.transform;
 
 			soundplayer = GameObject.Find("Audio").GetComponent<SoundPlayer>();
 		}
@@ -215,7 +215,6 @@ public class PlayerController : MonoBehaviour {
 					soundplayer.sfx_Player_Hop.Play();
 				}
 			}
-			bool tmp = true;
 			anim.StopPlayback ();
 			anim.SetInteger("Jump", jumpType);
 			// Subtracting the current velocity makes the jump the same strength whatever the
@@ -229,7 +228,7 @@ public class PlayerController : MonoBehaviour {
 			if (jumpType == 0) {
 				// After a plain hop the animation alternates between types 1 and 2; the hop after
 				// that uses type 0 again.
-				jumpType = ((jumpLeft^=tmp)?1:2);
+				jumpType = ((jumpLeft^=true)?1:2);
 			} else {
 				jumpType = 0;
 			}
@@ -244,9 +243,9 @@ public class PlayerController : MonoBehaviour {
 			anim.StopPlayback ();
 			anim.SetInteger ("Jump", 0);
 			jetPackMode = false;
-			// Jet boots are switched off on landing only when no gear is equipped, and gravity is
+			// With the jet shoes equipped, landing stops their fumes and gravity is
 			// reset to its original value.
-			if(!inLevelSelect && DataController.GearEquipped == 0){
+			if(!inLevelSelect && DataController.GearEquipped == DataController.GEAR_JETSHOES){
 				jetPackMode = false;
 				TorvonoEngine.gravity = TorvonoEngine.gravity_orig;
 				Physics.gravity = TorvonoEngine.gravity;

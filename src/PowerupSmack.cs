@@ -73,7 +73,7 @@ public class PowerupSmack : MonoBehaviour
 					// Small adds 5, regular 10, large 15.
 					DataController.BatteryCharge += (5f * powerupType);
 					// Cap is 60; with gear 2 it is 60 + 10 per unlock level, e.g. 80 at level 2.
-					float batteryMax = (DataController.GearEquipped == 2) ? (60f + 10f*DataController.GearUnlocked[2]) : 60f;
+					float batteryMax = (DataController.GearEquipped == DataController.GEAR_BATTERY) ? (60f + 10f*DataController.GearUnlocked[DataController.GEAR_BATTERY]) : 60f;
 					if (DataController.BatteryCharge > (batteryMax)) {
 						DataController.BatteryCharge = batteryMax;
 					}

@@ -339,15 +339,15 @@ public class RZ_Notification : MonoBehaviour {
 						if (menuIsActive) {
 							if (Time.unscaledTime - menu_timeStart < menu_timeLength) {
 								Vector3 startScale = menu_startScale;
-								Color whiteFade = BlackFade.GetComponent <Image> ().color;
+								Color fadeColor = BlackFade.GetComponent <Image> ().color;
 								// Runs 0 to 1 over menu_timeLength; 0.1 s into a 0.2 s open gives
 								// 0.5, and the backdrop alpha peaks at 0.5.
 								float tempScale = (1f / menu_timeLength) * (Time.unscaledTime - menu_timeStart);
 								startScale.x = tempScale;
 								startScale.y = tempScale;
-								whiteFade.a = tempScale / 2f;
+								fadeColor.a = tempScale / 2f;
 								Menu.transform.localScale = startScale;
-								BlackFade.GetComponent <Image> ().color = whiteFade;
+								BlackFade.GetComponent <Image> ().color = fadeColor;
 							} else {
 								menuIsScrolling = false;
 								Menu.transform.localScale = menu_startScale;
@@ -357,13 +357,13 @@ public class RZ_Notification : MonoBehaviour {
 							// over the same length.
 							if (Time.unscaledTime - menu_timeStart < menu_timeLength) {
 								Vector3 startScale = menu_startScale;
-								Color whiteFade = BlackFade.GetComponent <Image> ().color;
+								Color fadeColor = BlackFade.GetComponent <Image> ().color;
 								float tempScale = 1f - (1f / menu_timeLength) * (Time.unscaledTime - menu_timeStart);
 								startScale.x = tempScale;
 								startScale.y = tempScale;
-								whiteFade.a = tempScale / 2f;
+								fadeColor.a = tempScale / 2f;
 								Menu.transform.localScale = startScale;
-								BlackFade.GetComponent <Image> ().color = whiteFade;
+								BlackFade.GetComponent <Image> ().color = fadeColor;
 							} else {
 								BlackFade.SetActive (false);
 								DoneWithMessage ();

@@ -533,11 +533,11 @@ public class RunzeeStoreAssets: IStoreAssets {
 
 			// Code 1001 is used for purchase results and failures, and 1000 for per-stage and sync
 			// notices, matching the restore handler.
-			RZ_Notification.Add (1001, "All stages will now be permanently unlocked in Runzee!");
+			RZ_Notification.Add (DataController.NOTIFY_ERROR_CENTER, "All stages will now be permanently unlocked in Runzee!");
 
 			//unlock all stages now
 			for (int i=DataController.StagesUnlocked+1; i<=4; i++) {
-				RZ_Notification.Add (1000, "Stage " + i + " - " + DataController.StageLabels [i] + " is now unlocked!");
+				RZ_Notification.Add (DataController.NOTIFY_TEXT_TOP, "Stage " + i + " - " + DataController.StageLabels [i] + " is now unlocked!");
 			}
 			// Set after the loop, because the loop reads the old value to decide which stages to
 			// announce.
@@ -559,19 +559,19 @@ public class RunzeeStoreAssets: IStoreAssets {
 		// definition. If a pack's amount changes, the number here and in the message must change
 		// with it.
 		if (pvi == BUY_STAR_PACK_50) {
-			RZ_Notification.Add(1001, "You just purchased 50 Stars!");
+			RZ_Notification.Add(DataController.NOTIFY_ERROR_CENTER, "You just purchased 50 Stars!");
 			DataController.Server_Stars_Add (50);
 			DataController.stageControl.UpdateStarCounters ();
 		}
 
 		if (pvi == BUY_STAR_PACK_350) {
-			RZ_Notification.Add(1001, "You just purchased 350 Stars!");
+			RZ_Notification.Add(DataController.NOTIFY_ERROR_CENTER, "You just purchased 350 Stars!");
 			DataController.Server_Stars_Add (350);
 			DataController.stageControl.UpdateStarCounters ();
 		}
 
 		if (pvi == BUY_STAR_PACK_900) {
-			RZ_Notification.Add(1001, "You just purchased 900 Stars!");
+			RZ_Notification.Add(DataController.NOTIFY_ERROR_CENTER, "You just purchased 900 Stars!");
 			DataController.Server_Stars_Add (900);
 			DataController.stageControl.UpdateStarCounters ();
 		}
@@ -583,18 +583,18 @@ public class RunzeeStoreAssets: IStoreAssets {
 	/// </summary>
 	public static void onRestoreTransactionsFinished (bool success) {
 		if (success) {
-			RZ_Notification.Add (1000, "Successfully synchronized past lifetime purchases.");
+			RZ_Notification.Add (DataController.NOTIFY_TEXT_TOP, "Successfully synchronized past lifetime purchases.");
 			//then check if the player has purchased the all unlock
 			if (DataController.stageControl.StarShop_StarPurchase_BTN_BuyUnlockAllStages.interactable && StoreInventory.GetItemBalance (RunzeeStoreAssets.ID_APP_UNLOCK_STAGES) > 0) {
 				DataController.stageControl.StarShop_StarPurchase_BTN_BuyUnlockAllStages.transform.GetChild (0).GetComponent<UnityEngine.UI.Text> ().text = "Purchased";
 
 				DataController.stageControl.StarShop_StarPurchase_BTN_BuyUnlockAllStages.interactable = false;
 
-				RZ_Notification.Add (1001, "All stages will now be permanently unlocked in Runzee!");
+				RZ_Notification.Add (DataController.NOTIFY_ERROR_CENTER, "All stages will now be permanently unlocked in Runzee!");
 
 				//unlock all stages now
 				for (int i=DataController.StagesUnlocked+1; i<=4; i++) {
-					RZ_Notification.Add (1000, "Stage " + i + " - " + DataController.StageLabels [i] + " is now unlocked!");
+					RZ_Notification.Add (DataController.NOTIFY_TEXT_TOP, "Stage " + i + " - " + DataController.StageLabels [i] + " is now unlocked!");
 				}
 				DataController.StagesUnlocked = 4;
 				int stageBalance = StoreInventory.GetItemBalance(RunzeeStoreAssets.ID_CURRENCY_STAGE);
@@ -606,7 +606,7 @@ public class RunzeeStoreAssets: IStoreAssets {
 			}
 		} else {
 			// Nothing is granted on failure; the player can run the restore again.
-			RZ_Notification.Add (1001, "Failed to synchronize lifetime purchases. Please try again.");
+			RZ_Notification.Add (DataController.NOTIFY_ERROR_CENTER, "Failed to synchronize lifetime purchases. Please try again.");
 		}
 	}
 }

@@ -50,11 +50,11 @@ public class SceneBlockRenderer : MonoBehaviour {
     void Start() {
         rows = FieldRenderer.rows;
 
-        FieldRenderer tempBlockRender = GameObject.Find("RunzeeMesh").GetComponent<FieldRenderer>();
+        FieldRenderer fieldRenderer = GameObject.Find("RunzeeMesh").GetComponent<FieldRenderer>();
 
-        stageMaterial = new Material[tempBlockRender.stageMaterial.Length];
+        stageMaterial = new Material[fieldRenderer.stageMaterial.Length];
         for (int c = 0; c < stageMaterial.Length; c++) {
-            stageMaterial[c] = tempBlockRender.stageMaterial[c];
+            stageMaterial[c] = fieldRenderer.stageMaterial[c];
         }
 
         BuildTextureData();

@@ -328,8 +328,8 @@ public class StageController : MonoBehaviour
 		// female model as child 1.
 		this.player.GetComponent<PlayerController>().RefreshScene();
 		
-		this.player.transform.GetChild(0).gameObject.SetActive(DataController.Gender == 0);
-		this.player.transform.GetChild(1).gameObject.SetActive(DataController.Gender == 1);
+		this.player.transform.GetChild(0).gameObject.SetActive(DataController.Gender == DataController.Gender_MALE);
+		this.player.transform.GetChild(1).gameObject.SetActive(DataController.Gender == DataController.Gender_FEMALE);
 		
 		// CurrentLevel is 1-based while the marker array is 0-based; the guard keeps a stored 0
 		// from indexing -1. For example, CurrentLevel 3 places the player at levelMarker[2].
@@ -339,8 +339,8 @@ public class StageController : MonoBehaviour
 		this.playerAnim = this.player.transform.GetChild(DataController.Gender).GetComponent<Animator>();
 		
 		this.costumePlayer = StarShop_CostumePlayer;
-		this.costumePlayer.transform.GetChild(0).gameObject.SetActive(DataController.Gender == 0);
-		this.costumePlayer.transform.GetChild(1).gameObject.SetActive(DataController.Gender == 1);
+		this.costumePlayer.transform.GetChild(0).gameObject.SetActive(DataController.Gender == DataController.Gender_MALE);
+		this.costumePlayer.transform.GetChild(1).gameObject.SetActive(DataController.Gender == DataController.Gender_FEMALE);
 		this.costumeAnim = this.costumePlayer.transform.GetChild(DataController.Gender).GetComponent<Animator>();
 
 		isMoving = false;
@@ -352,8 +352,8 @@ public class StageController : MonoBehaviour
 		// Animator.
 		GetAnimationLengths();
 
-		this.btn_genderMale.gameObject.SetActive(DataController.Gender == 0);
-		this.btn_genderFemale.gameObject.SetActive(DataController.Gender == 1);
+		this.btn_genderMale.gameObject.SetActive(DataController.Gender == DataController.Gender_MALE);
+		this.btn_genderFemale.gameObject.SetActive(DataController.Gender == DataController.Gender_FEMALE);
 		// First the equipped costume for the current gender is resolved, then both gender models
 		// are re-dressed, so that a later gender switch already shows the right costume.
 		RefreshPlayerCostume();
@@ -399,7 +399,7 @@ public class StageController : MonoBehaviour
 
 		Move_UP.onClick.AddListener(delegate { Move(DIRECTION_UP); });
 		this.movUP_pos = this.Move_UP.gameObject.transform.position;
-		Move_DOWN.onClick.AddListener(delegate { Move(DIRECTION_DOWN); }); ;
+		Move_DOWN.onClick.AddListener(delegate { Move(DIRECTION_DOWN); });
 		this.movDOWN_pos = this.Move_DOWN.gameObject.transform.position;
 
 		//===== PLAY BUTTON
@@ -503,12 +503,12 @@ public class StageController : MonoBehaviour
 
 		// Six gear buttons are wired by index, so StarShop_Gear_BTN_GearItem needs at least six
 		// entries.
-		StarShop_Gear_BTN_GearItem[0].onClick.AddListener(delegate { SelectGear(0); });
-		StarShop_Gear_BTN_GearItem[1].onClick.AddListener(delegate { SelectGear(1); });
-		StarShop_Gear_BTN_GearItem[2].onClick.AddListener(delegate { SelectGear(2); });
-		StarShop_Gear_BTN_GearItem[3].onClick.AddListener(delegate { SelectGear(3); });
-		StarShop_Gear_BTN_GearItem[4].onClick.AddListener(delegate { SelectGear(4); });
-		StarShop_Gear_BTN_GearItem[5].onClick.AddListener(delegate { SelectGear(5); });
+		StarShop_Gear_BTN_GearItem[0].onClick.AddListener(delegate { SelectGear(DataController.GEAR_JETSHOES); });
+		StarShop_Gear_BTN_GearItem[1].onClick.AddListener(delegate { SelectGear(DataController.GEAR_PICKAXE); });
+		StarShop_Gear_BTN_GearItem[2].onClick.AddListener(delegate { SelectGear(DataController.GEAR_BATTERY); });
+		StarShop_Gear_BTN_GearItem[3].onClick.AddListener(delegate { SelectGear(DataController.GEAR_NOSTICK); });
+		StarShop_Gear_BTN_GearItem[4].onClick.AddListener(delegate { SelectGear(DataController.GEAR_AXE); });
+		StarShop_Gear_BTN_GearItem[5].onClick.AddListener(delegate { SelectGear(DataController.GEAR_MYSTERYMAC); });
 
 		StarShop_Gear_BTN_EquipGear		.onClick.AddListener(EquipGear);
 		StarShop_Gear_BTN_BuyGear		.onClick.AddListener(BuyGear);
@@ -517,16 +517,16 @@ public class StageController : MonoBehaviour
 
 		//===== STAR SHOP COSTUMES
 
-		StarShop_Costume_BTN_PlayerCostumeMale[0].onClick.AddListener(delegate { SelectCostume(0, 0); });
-		StarShop_Costume_BTN_PlayerCostumeMale[1].onClick.AddListener(delegate { SelectCostume(0, 1); });
-		StarShop_Costume_BTN_PlayerCostumeMale[2].onClick.AddListener(delegate { SelectCostume(0, 2); });
-		StarShop_Costume_BTN_PlayerCostumeMale[3].onClick.AddListener(delegate { SelectCostume(0, 3); });
-		StarShop_Costume_BTN_PlayerCostumeMale[4].onClick.AddListener(delegate { SelectCostume(0, 4); });
-		StarShop_Costume_BTN_PlayerCostumeMale[5].onClick.AddListener(delegate { SelectCostume(0, 5); });
+		StarShop_Costume_BTN_PlayerCostumeMale[0].onClick.AddListener(delegate { SelectCostume(DataController.Gender_MALE, 0); });
+		StarShop_Costume_BTN_PlayerCostumeMale[1].onClick.AddListener(delegate { SelectCostume(DataController.Gender_MALE, 1); });
+		StarShop_Costume_BTN_PlayerCostumeMale[2].onClick.AddListener(delegate { SelectCostume(DataController.Gender_MALE, 2); });
+		StarShop_Costume_BTN_PlayerCostumeMale[3].onClick.AddListener(delegate { SelectCostume(DataController.Gender_MALE, 3); });
+		StarShop_Costume_BTN_PlayerCostumeMale[4].onClick.AddListener(delegate { SelectCostume(DataController.Gender_MALE, 4); });
+		StarShop_Costume_BTN_PlayerCostumeMale[5].onClick.AddListener(delegate { SelectCostume(DataController.Gender_MALE, 5); });
 		// Only three female costume buttons are wired, compared with six male ones.
-		StarShop_Costume_BTN_PlayerCostumeFemale[0].onClick.AddListener(delegate { SelectCostume(1, 0); });
-		StarShop_Costume_BTN_PlayerCostumeFemale[1].onClick.AddListener(delegate { SelectCostume(1, 1); });
-		StarShop_Costume_BTN_PlayerCostumeFemale[2].onClick.AddListener(delegate { SelectCostume(1, 2); });
+		StarShop_Costume_BTN_PlayerCostumeFemale[0].onClick.AddListener(delegate { SelectCostume(DataController.Gender_FEMALE, 0); });
+		StarShop_Costume_BTN_PlayerCostumeFemale[1].onClick.AddListener(delegate { SelectCostume(DataController.Gender_FEMALE, 1); });
+		StarShop_Costume_BTN_PlayerCostumeFemale[2].onClick.AddListener(delegate { SelectCostume(DataController.Gender_FEMALE, 2); });
 		
 		StarShop_Costume_BTN_BuyCostume		.onClick.AddListener(BuyCostume);
 		StarShop_Costume_BTN_EquipCostume	.onClick.AddListener(EquipCostume);
@@ -581,7 +581,7 @@ public class StageController : MonoBehaviour
 		// ends. Returning players with a token fetch the profile right away.
 		if (!DataController.completedIntro)
 		{
-			this.IntroGuide_state = 0;
+			this.IntroGuide_state = DataController.STATE_INTROGUIDE_WELCOME;
 			this.IntroGuide.SetActive(true);
 			this.IntroGuide_Fade.SetActive(true);
 			this.IntroGuide_Window.SetActive(true);
@@ -591,7 +591,7 @@ public class StageController : MonoBehaviour
 			this.IntroGuide_btn_InvisibleNext.onClick.AddListener(IntroGuideNext);
 		}
 		else if (DataController.GetAccessToken() != null)
-			DataController.getThis().StartCoroutine(DataController.GetProfile(900));
+			DataController.getThis().StartCoroutine(DataController.GetProfile(DataController.LOGIN_AUTO));
 	}
 
 	//=====
@@ -643,7 +643,7 @@ public class StageController : MonoBehaviour
 		this.IntroGuide_state ++;
 		switch (this.IntroGuide_state)
 		{
-			case 1:	//=== CLOSE INITIAL WINDOW
+			case DataController.STATE_INTROGUIDE_COLLECT:	//=== CLOSE INITIAL WINDOW
 				this.IntroGuide_01_Welcome.SetActive(false);
 				this.IntroGuide_02_Collectables.SetActive(true);
 				
@@ -652,7 +652,7 @@ public class StageController : MonoBehaviour
 				this.IntroGuide_btn_Next.gameObject.SetActive(false);
 				this.IntroGuide_btn_Next.gameObject.SetActive(true);
 				break;
-			case 2: //=== OPEN COLLECTABLES WINDOW
+			case DataController.STATE_INTROGUIDE_MENU: //=== OPEN COLLECTABLES WINDOW
 				this.IntroGuide_02_Collectables.SetActive(false);
 				this.IntroGuide_Window.SetActive(false);
 				
@@ -665,7 +665,7 @@ public class StageController : MonoBehaviour
 				this.IntroGuide_sequenceStart = Time.time;
 				
 				break;
-			case 3:
+			case DataController.STATE_INTROGUIDE_GEAR:
 				this.IntroGuide_Menu_Icon.SetActive(false);
 				this.IntroGuide_Menu_Arrow.SetActive(false);
 				this.IntroGuide_Menu_Text.SetActive(false);
@@ -680,7 +680,7 @@ public class StageController : MonoBehaviour
 				this.IntroGuide_sequenceStart = Time.time;
 				
 				break;
-			case 4:
+			case DataController.STATE_INTROGUIDE_COSTUMES:
 				this.IntroGuide_Gear_Icon.SetActive(false);
 				this.IntroGuide_Gear_Arrow.SetActive(false);
 				this.IntroGuide_Gear_Text.SetActive(false);
@@ -695,7 +695,7 @@ public class StageController : MonoBehaviour
 				this.IntroGuide_sequenceStart = Time.time;
 				
 				break;
-			case 5:
+			case DataController.STATE_INTROGUIDE_RUN:
 				this.IntroGuide_Costumes_Icon.SetActive(false);
 				this.IntroGuide_Costumes_Arrow.SetActive(false);
 				this.IntroGuide_Costumes_Text.SetActive(false);
@@ -710,7 +710,7 @@ public class StageController : MonoBehaviour
 				this.IntroGuide_sequenceStart = Time.time;
 
 				break;
-			case 6: //=== COMPLETE 
+			case DataController.STATE_INTROGUIDE_DONE: //=== COMPLETE 
 				this.IntroGuide_Run_Icon.SetActive(false);
 				this.IntroGuide_Run_Arrow.SetActive(false);
 				this.IntroGuide_Run_Text.SetActive(false);
@@ -723,13 +723,13 @@ public class StageController : MonoBehaviour
 				DataController.SaveData();
 				if (DataController.GetAccessToken() != null)
 				{
-					DataController.getThis().StartCoroutine(DataController.GetProfile(900));
+					DataController.getThis().StartCoroutine(DataController.GetProfile(DataController.LOGIN_AUTO));
 				}
 				else
 				{
 					// The value 904 is stored as accountLoginType, letting later account code tell
 					// that the prompt came from the end of the tour.
-					OpenZalverenLoginSignup(904);
+					OpenZalverenLoginSignup(DataController.LOGIN_FROM_INTRO);
 				}
 				break;
 		}
@@ -745,7 +745,7 @@ public class StageController : MonoBehaviour
 		
 		switch (this.IntroGuide_state)
 		{
-			case 2: //=== MENU BUTTON
+			case DataController.STATE_INTROGUIDE_MENU: //=== MENU BUTTON
 				Vector3 posMenu = this.IntroGuide_objPos;
 				posMenu.x = this.IntroGuide_objPos.x - 10.0f * sin;
 				this.IntroGuide_Menu_Arrow.transform.position = posMenu;
@@ -757,7 +757,7 @@ public class StageController : MonoBehaviour
 				scaleMenu.y = (0.8f + 0.4f * sin);
 				this.IntroGuide_Menu_Arrow.transform.localScale = scaleMenu;
 				break;
-			case 3:
+			case DataController.STATE_INTROGUIDE_GEAR:
 				Vector3 posGear = this.IntroGuide_objPos;
 				posGear.x = this.IntroGuide_objPos.x - 10.0f * sin;
 				this.IntroGuide_Gear_Arrow.transform.position = posGear;
@@ -767,7 +767,7 @@ public class StageController : MonoBehaviour
 				scaleGear.y = (0.8f + 0.4f * sin);
 				this.IntroGuide_Gear_Arrow.transform.localScale = scaleGear;
 				break;
-			case 4:
+			case DataController.STATE_INTROGUIDE_COSTUMES:
 				Vector3 posCostumes = this.IntroGuide_objPos;
 				posCostumes.x = this.IntroGuide_objPos.x - 10.0f * sin;
 				this.IntroGuide_Costumes_Arrow.transform.position = posCostumes;
@@ -777,7 +777,7 @@ public class StageController : MonoBehaviour
 				scaleCostumes.y = (0.8f + 0.4f * sin);
 				this.IntroGuide_Costumes_Arrow.transform.localScale = scaleCostumes;
 				break;
-			case 5:
+			case DataController.STATE_INTROGUIDE_RUN:
 				// The Run arrow bobs along y rather than x, and its scale runs from 0.5 to 1.5.
 				Vector3 posRun = this.IntroGuide_objPos;
 				posRun.y = this.IntroGuide_objPos.y - 10.0f * sin;
@@ -811,8 +811,7 @@ public class StageController : MonoBehaviour
 			// Sprites are stored one upgrade tier after another, each block GearMaxLevel.Length
 			// long. For example, with 6 gear, item 2 at upgrade level 3 maps to 2 + 2*6 = 14.
 			// Levels 0 and 1 both use the first block.
-			int tempIndex = DataController.GearEquipped + Mathf.Max(0, upgradeLevel - 1) * DataController.GearMaxLevel.Length;
-			this.GearEquippedIcon.sprite = this.GearEquippedSprites[tempIndex];
+			this.GearEquippedIcon.sprite = this.GearEquippedSprites[DataController.GearEquipped + Mathf.Max(0, upgradeLevel - 1) * DataController.GearMaxLevel.Length];
 			this.GearEquippedIcon.color = Color.white;
 			this.GearEquippedIcon.gameObject.SetActive(true);
 		}
@@ -827,11 +826,9 @@ public class StageController : MonoBehaviour
 
 	private void ToggleMenu()
 	{
-		bool toggleMenu = true;
-		
 		// XOR with true flips the flag. The close branch then leaves menuIsActive false right
 		// away, and Update finishes the slide-out animation using the scrolling flag.
-		this.menuIsActive ^= toggleMenu;
+		this.menuIsActive ^= true;
 
 		if (this.menuIsActive)
 		{
@@ -1030,9 +1027,7 @@ public class StageController : MonoBehaviour
 
 	private void ToggleOptionVibrate()
 	{
-		bool toggleVibrate = true;
-		
-		DataController.VibrateOn ^= toggleVibrate;
+		DataController.VibrateOn ^= true;
 
 		if (DataController.VibrateOn)
 			Handheld.Vibrate();
@@ -1044,9 +1039,7 @@ public class StageController : MonoBehaviour
 
 	private void ToggleOptionControl()
 	{
-		bool toggleControl = true;
-		
-		DataController.ControlSwipe ^= toggleControl;
+		DataController.ControlSwipe ^= true;
 		// The control type is kept in step with the swipe flag; 1 is standard and 2 is expert.
 		DataController.ControlType = DataController.ControlSwipe ? 1 : 2;
 		this.btn_gameControl.gameObject.transform.GetChild(0).GetComponent<Text>().text = "Control: " + (DataController.ControlSwipe ? "<color=lightblue>STANDARD</color>" : "<color=#AA55AA>EXPERT</color>");
@@ -1059,9 +1052,7 @@ public class StageController : MonoBehaviour
 
 	private void ToggleOptionMusic()
 	{
-		bool toggleMusic = true;
-		
-		DataController.MusicOn ^= toggleMusic;
+		DataController.MusicOn ^= true;
 
 		this.btn_soundMusic.GetComponentInChildren<Text>().text = "Music: " + (DataController.MusicOn ? "<color=#00FF00>ON</color>" : "<color=red>OFF</color>");
 		
@@ -1075,9 +1066,7 @@ public class StageController : MonoBehaviour
 
 	private void ToggleOptionSFX()
 	{
-		bool toggleSFX = true;
-		
-		DataController.SFXOn ^= toggleSFX;
+		DataController.SFXOn ^= true;
 
 		this.btn_soundSFX.GetComponentInChildren<Text>().text = "Effects: " + (DataController.SFXOn ? "<color=#00FF00>ON</color>" : "<color=red>OFF</color>");
 	}
@@ -1086,9 +1075,7 @@ public class StageController : MonoBehaviour
 
 	private void ToggleOptionFPS()
 	{
-		bool toggleFPS = true;
-		
-		DataController.FPS_Counter ^= toggleFPS;
+		DataController.FPS_Counter ^= true;
 
 		this.btn_gfxFPSCounter.GetComponentInChildren<Text>().text = "Show FPS: " + (DataController.FPS_Counter ? "<color=#00FF00>ON</color>" : "<color=red>OFF</color>");
 		
@@ -1100,9 +1087,7 @@ public class StageController : MonoBehaviour
 
 	private void ToggleOptionFramerate()
 	{
-		bool toggleFramerate = true;
-		
-		DataController.FPS_Fast ^= toggleFramerate;
+		DataController.FPS_Fast ^= true;
 
 		// A target of 1000 effectively removes the cap. Battery saver mode locks the frame rate to
 		// 30.
@@ -1131,7 +1116,7 @@ public class StageController : MonoBehaviour
 		// This flips between 0 and 1 with no range check, so Gender must already be 0 or 1.
 		DataController.Gender ^= 1;
 
-		if (DataController.Gender == 0)
+		if (DataController.Gender == DataController.Gender_MALE)
 		{
 			this.btn_genderMale.gameObject.SetActive(true);
 			this.btn_genderFemale.gameObject.SetActive(false);
@@ -1142,15 +1127,15 @@ public class StageController : MonoBehaviour
 			this.btn_genderMale.gameObject.SetActive(false);
 		}
 		
-		this.player.transform.GetChild(0).gameObject.SetActive(DataController.Gender == 0);
-		this.player.transform.GetChild(1).gameObject.SetActive(DataController.Gender == 1);
+		this.player.transform.GetChild(0).gameObject.SetActive(DataController.Gender == DataController.Gender_MALE);
+		this.player.transform.GetChild(1).gameObject.SetActive(DataController.Gender == DataController.Gender_FEMALE);
 		this.playerAnim = this.player.transform.GetChild(DataController.Gender).GetComponent<Animator>();
 		// PlayerController keeps its own Animator reference, so it must be switched to the newly
 		// active model as well.
 		this.player.GetComponent<PlayerController>().anim = this.player.transform.GetChild(DataController.Gender).GetComponent<Animator>();
 		
-		this.costumePlayer.transform.GetChild(0).gameObject.SetActive(DataController.Gender == 0);
-		this.costumePlayer.transform.GetChild(1).gameObject.SetActive(DataController.Gender == 1);
+		this.costumePlayer.transform.GetChild(0).gameObject.SetActive(DataController.Gender == DataController.Gender_MALE);
+		this.costumePlayer.transform.GetChild(1).gameObject.SetActive(DataController.Gender == DataController.Gender_FEMALE);
 		this.costumeAnim.transform.GetChild(DataController.Gender).GetComponent<Animator>();
 		
 		DataController.SaveData();
@@ -1159,7 +1144,7 @@ public class StageController : MonoBehaviour
 		// costume is not re-equipped in a loop.
 		if (forceRequip)
 		{
-			if (DataController.Gender == 0)
+			if (DataController.Gender == DataController.Gender_MALE)
 				EquipCostume(DataController.CostumeMaleData[DataController.CostumeBoy]);
 			else
 				EquipCostume(DataController.CostumeFemaleData[DataController.CostumeGirl]);
@@ -1186,7 +1171,7 @@ public class StageController : MonoBehaviour
 		
 		// The Queue codes 1003 and 1004 are used throughout this class to show and hide a panel;
 		// the last argument looks like a delay or duration in seconds.
-		MenuController.Queue(this.Menu_StarShop, 1003, 0.06f);
+		MenuController.Queue(this.Menu_StarShop, MenuController.WINDOW_TYPE_CENTER_EXPAND, 0.06f);
 		OpenStarShopGear();
 		
 		// The map scene is hidden while the shop is open and shown again in CloseMenuStarShop.
@@ -1203,7 +1188,7 @@ public class StageController : MonoBehaviour
 		this.StarShop_InitialScreen.SetActive(true);
 		SoomlaStore.StartIabServiceInBg();
 		
-		MenuController.Queue(this.Menu_StarShop, 1003, 0.06f);
+		MenuController.Queue(this.Menu_StarShop, MenuController.WINDOW_TYPE_CENTER_EXPAND, 0.06f);
 		OpenStarShopCostumes();
 		
 		player.SetActive(false);
@@ -1221,7 +1206,7 @@ public class StageController : MonoBehaviour
 		this.StarShop_InitialScreen.SetActive(true);
 		SoomlaStore.StartIabServiceInBg();
 		
-		MenuController.Queue(this.Menu_StarShop, 1003, 0.3f);
+		MenuController.Queue(this.Menu_StarShop, MenuController.WINDOW_TYPE_CENTER_EXPAND, 0.3f);
 		
 		player.SetActive(false);
 		allObjects.SetActive(false);
@@ -1247,7 +1232,7 @@ public class StageController : MonoBehaviour
 			this.Menu_MAIN.SetActive(true);
 			SoomlaStore.StopIabServiceInBg();
 	
-			MenuController.Queue(this.Menu_StarShop, 1004, 0.3f);
+			MenuController.Queue(this.Menu_StarShop, MenuController.WINDOW_TYPE_CENTER_SHRINK, 0.3f);
 		}
 		else
 		{
@@ -1274,8 +1259,8 @@ public class StageController : MonoBehaviour
 
 		UpdateStarCounters();
 
-		MenuController.Queue(this.StarShop_InitialScreen, 1004, 0.3f);
-		MenuController.Queue(this.StarShop_GearScreen, 1003, 0.3f);
+		MenuController.Queue(this.StarShop_InitialScreen, MenuController.WINDOW_TYPE_CENTER_SHRINK, 0.3f);
+		MenuController.Queue(this.StarShop_GearScreen, MenuController.WINDOW_TYPE_CENTER_EXPAND, 0.3f);
 		
 		this.StarShop_Gear_OBJ_BuyBackground.SetActive(false);
 		this.StarShop_Gear_BTN_BuyGear.gameObject.SetActive(false);
@@ -1325,8 +1310,8 @@ public class StageController : MonoBehaviour
 
 	private void CloseStarShopGear()
 	{
-		MenuController.Queue(this.StarShop_GearScreen, 1004, 0.2f);
-		MenuController.Queue(this.StarShop_InitialScreen, 1003, 0.2f);
+		MenuController.Queue(this.StarShop_GearScreen, MenuController.WINDOW_TYPE_CENTER_SHRINK, 0.2f);
+		MenuController.Queue(this.StarShop_InitialScreen, MenuController.WINDOW_TYPE_CENTER_EXPAND, 0.2f);
 	}
 
 	//=====
@@ -1351,9 +1336,9 @@ public class StageController : MonoBehaviour
 			// first upgrade item is shown.
 			if (StoreInventory.GetGoodCurrentUpgrade(DataController.GearID[tempIndex, 0]) != null)
 			{
-				string wow = StoreInventory.GetGoodCurrentUpgrade(DataController.GearID[tempIndex, 0]);
+				string currentUpgradeId = StoreInventory.GetGoodCurrentUpgrade(DataController.GearID[tempIndex, 0]);
 
-				if (wow != string.Empty)
+				if (currentUpgradeId != string.Empty)
 					this.StarShop_Gear_TXT_UpgradeCost.text = DataController.GetCostOfUpgrade(DataController.GearID[tempIndex, 0]).ToString();
 			}
 			else
@@ -1440,7 +1425,7 @@ public class StageController : MonoBehaviour
 		}
 		else
 		{
-			RZ_Notification.Add(1001, "Sorry, you do not have enough Stars.");
+			RZ_Notification.Add(DataController.NOTIFY_ERROR_CENTER, "Sorry, you do not have enough Stars.");
 		}
 	}
 
@@ -1511,7 +1496,7 @@ public class StageController : MonoBehaviour
 		}
 		else
 		{
-			RZ_Notification.Add(1001, "Sorry, you do not have enough Stars.");
+			RZ_Notification.Add(DataController.NOTIFY_ERROR_CENTER, "Sorry, you do not have enough Stars.");
 		}
 	}
 
@@ -1521,8 +1506,8 @@ public class StageController : MonoBehaviour
 	{
 		this.costumeModel.SetActive(true);
 
-		MenuController.Queue(this.StarShop_InitialScreen, 1004);
-		MenuController.Queue(this.StarShop_CostumeScreen, 1003);
+		MenuController.Queue(this.StarShop_InitialScreen, MenuController.WINDOW_TYPE_CENTER_SHRINK);
+		MenuController.Queue(this.StarShop_CostumeScreen, MenuController.WINDOW_TYPE_CENTER_EXPAND);
 
 		UpdateStarCounters();
 	}
@@ -1533,8 +1518,8 @@ public class StageController : MonoBehaviour
 	{
 		this.costumeModel.SetActive(false);
 
-		MenuController.Queue(this.StarShop_CostumeScreen, 1004);
-		MenuController.Queue(this.StarShop_InitialScreen, 1003);
+		MenuController.Queue(this.StarShop_CostumeScreen, MenuController.WINDOW_TYPE_CENTER_SHRINK);
+		MenuController.Queue(this.StarShop_InitialScreen, MenuController.WINDOW_TYPE_CENTER_EXPAND);
 	}
 
 	//=====
@@ -1544,7 +1529,7 @@ public class StageController : MonoBehaviour
 		// A gender value other than 0 is treated as female.
 		RunzeeCostume tempCostume = null;
 		
-		if (gender == 0)
+		if (gender == DataController.Gender_MALE)
 		{
 			this.StarShop_CostumePlayer.transform.GetChild(0).gameObject.SetActive(true);
 			this.StarShop_CostumePlayer.transform.GetChild(1).gameObject.SetActive(false);
@@ -1664,7 +1649,7 @@ public class StageController : MonoBehaviour
 		}
 		else
 		{
-			RZ_Notification.Add(1001, "You do not have enough Stars to purchase this Costume.");
+			RZ_Notification.Add(DataController.NOTIFY_ERROR_CENTER, "You do not have enough Stars to purchase this Costume.");
 		}
 	}
 	
@@ -1690,9 +1675,9 @@ public class StageController : MonoBehaviour
 		
 		// Equipping a costume of the other gender switches gender first without re-equipping, then
 		// records the costume's index for that gender.
-		if (DataController.CostumeSelected.getGender () == 0)
+		if (DataController.CostumeSelected.getGender () == DataController.Gender_MALE)
 		{
-			if (DataController.Gender != 0)
+			if (DataController.Gender != DataController.Gender_MALE)
 				ChangeGender (false);
 
 			DataController.CostumeBoy = DataController.CostumeSelected.getIndex ();
@@ -1720,7 +1705,7 @@ public class StageController : MonoBehaviour
 		}
 		else
 		{
-			if (DataController.Gender != 1)
+			if (DataController.Gender != DataController.Gender_FEMALE)
 				ChangeGender (false);
 
 			DataController.CostumeGirl = DataController.CostumeSelected.getIndex ();
@@ -1756,38 +1741,38 @@ public class StageController : MonoBehaviour
 	{
 		// This finds the equipped Soomla costume within the current gender's table. The loop ends
 		// by setting i to the count.
-		int equippedCount = 0;
+		int costumeCount = 0;
 		
 		VirtualGood equippedGood = DataController.EquippedSoomlaGood(RunzeeStoreAssets.CATEGORY_COSTUMES);
 		int equippedGender = DataController.Gender;
 		
-		if (DataController.Gender == 0)
+		if (DataController.Gender == DataController.Gender_MALE)
 		{
-			equippedCount = DataController.CostumeMaleData.Length;
+			costumeCount = DataController.CostumeMaleData.Length;
 			
-			for (int i = 0; i < equippedCount; ++i)
+			for (int i = 0; i < costumeCount; ++i)
 			{
 				if (DataController.CostumeMaleData[i].getVirtualGood() == equippedGood)
 				{
-					this.SelectCostume(0, i);
+					this.SelectCostume(DataController.Gender_MALE, i);
 					DataController.CostumeBoy = i;
 					
-					i = equippedCount;
+					i = costumeCount;
 				}
 			}
 		}
 		else
 		{
-			equippedCount = DataController.CostumeFemaleData.Length;
+			costumeCount = DataController.CostumeFemaleData.Length;
 			
-			for (int i = 0; i < equippedCount; ++i)
+			for (int i = 0; i < costumeCount; ++i)
 			{
 				if (DataController.CostumeFemaleData[i].getVirtualGood() == equippedGood)
 				{
-					this.SelectCostume(1, i);
+					this.SelectCostume(DataController.Gender_FEMALE, i);
 					DataController.CostumeGirl = i;
 					
-					i = equippedCount;
+					i = costumeCount;
 				}
 			}
 		}
@@ -1795,9 +1780,9 @@ public class StageController : MonoBehaviour
 		// With no equipped good, or no match that set CostumeSelected, the saved index for the
 		// current gender is used instead.
 		if (equippedGood == null)
-			SelectCostume(DataController.Gender, DataController.Gender == 0 ? DataController.CostumeBoy : DataController.CostumeGirl);
+			SelectCostume(DataController.Gender, DataController.Gender == DataController.Gender_MALE ? DataController.CostumeBoy : DataController.CostumeGirl);
 		else if (DataController.CostumeSelected == null)
-			SelectCostume(DataController.Gender, DataController.Gender == 0 ? DataController.CostumeBoy : DataController.CostumeGirl);
+			SelectCostume(DataController.Gender, DataController.Gender == DataController.Gender_MALE ? DataController.CostumeBoy : DataController.CostumeGirl);
 		
 		EquipCostume();
 	}
@@ -1813,21 +1798,21 @@ public class StageController : MonoBehaviour
 
 		//=== REFRESH MALE
 
-		DataController.Gender = 0;
-		SelectCostume(0, DataController.CostumeBoy);
+		DataController.Gender = DataController.Gender_MALE;
+		SelectCostume(DataController.Gender_MALE, DataController.CostumeBoy);
 		EquipCostume();
 
 		//=== REFRESH FEMALE
 
-		DataController.Gender = 1;
-		SelectCostume(1, DataController.CostumeGirl);
+		DataController.Gender = DataController.Gender_FEMALE;
+		SelectCostume(DataController.Gender_FEMALE, DataController.CostumeGirl);
 		EquipCostume();
 
 		//=== RESTORE PREVIOUS SELECTION
 
 		DataController.Gender = oldGender;
 		DataController.CostumeSelected = oldCostume;
-		SelectCostume(DataController.Gender, DataController.Gender == 0 ? DataController.CostumeBoy : DataController.CostumeGirl);
+		SelectCostume(DataController.Gender, DataController.Gender == DataController.Gender_MALE ? DataController.CostumeBoy : DataController.CostumeGirl);
 		EquipCostume();
 	}
 
@@ -1855,27 +1840,27 @@ public class StageController : MonoBehaviour
 			if (StarShop_InitialScreen.activeInHierarchy)
 			{
 				StarShop_LastScreenBeforePurchase = StarShop_InitialScreen;
-				MenuController.Queue(this.StarShop_InitialScreen, 1004);
-				MenuController.Queue(this.StarShop_StarPurchase, 1003);
+				MenuController.Queue(this.StarShop_InitialScreen, MenuController.WINDOW_TYPE_CENTER_SHRINK);
+				MenuController.Queue(this.StarShop_StarPurchase, MenuController.WINDOW_TYPE_CENTER_EXPAND);
 			}
 			
 			if (StarShop_GearScreen.activeInHierarchy)
 			{
 				StarShop_LastScreenBeforePurchase = StarShop_GearScreen;
-				MenuController.Queue(this.StarShop_GearScreen, 1004);
-				MenuController.Queue(this.StarShop_StarPurchase, 1003);
+				MenuController.Queue(this.StarShop_GearScreen, MenuController.WINDOW_TYPE_CENTER_SHRINK);
+				MenuController.Queue(this.StarShop_StarPurchase, MenuController.WINDOW_TYPE_CENTER_EXPAND);
 			}
 			
 			if (StarShop_CostumeScreen.activeInHierarchy)
 			{
 				StarShop_LastScreenBeforePurchase = StarShop_CostumeScreen;
-				MenuController.Queue(this.StarShop_CostumeScreen, 1004);
-				MenuController.Queue(this.StarShop_StarPurchase, 1003);
+				MenuController.Queue(this.StarShop_CostumeScreen, MenuController.WINDOW_TYPE_CENTER_SHRINK);
+				MenuController.Queue(this.StarShop_StarPurchase, MenuController.WINDOW_TYPE_CENTER_EXPAND);
 			}
 		}
 		else
 		{
-			RZ_Notification.Add(1001, "In-App Purchases cannot be done in a Beta version of Runzee.");
+			RZ_Notification.Add(DataController.NOTIFY_ERROR_CENTER, "In-App Purchases cannot be done in a Beta version of Runzee.");
 		}
 	}
 
@@ -1883,8 +1868,8 @@ public class StageController : MonoBehaviour
 
 	private void CloseStarShopBuyMore()
 	{
-		MenuController.Queue(this.StarShop_StarPurchase, 1004);
-		MenuController.Queue(this.StarShop_LastScreenBeforePurchase, 1003);		// OPENS LAST SCREEN (OR SOME SUB-TYPE OF THE SCREEN)
+		MenuController.Queue(this.StarShop_StarPurchase, MenuController.WINDOW_TYPE_CENTER_SHRINK);
+		MenuController.Queue(this.StarShop_LastScreenBeforePurchase, MenuController.WINDOW_TYPE_CENTER_EXPAND);		// OPENS LAST SCREEN (OR SOME SUB-TYPE OF THE SCREEN)
 	}
 
 	//=====
@@ -1954,7 +1939,7 @@ public class StageController : MonoBehaviour
 			player.SetActive(false);
 			allObjects.SetActive(false);
 
-			MenuController.Queue(this.Leaderboard_Main, 1003);
+			MenuController.Queue(this.Leaderboard_Main, MenuController.WINDOW_TYPE_CENTER_EXPAND);
 
 			this.leaderboard_view_stage = 1;
 			this.Leaderboard_stageText.text = DataController.StageLabels[this.leaderboard_view_stage];
@@ -1962,7 +1947,7 @@ public class StageController : MonoBehaviour
 			this.Leaderboard_btn_nextStage.gameObject.SetActive(true);
 			// The view type codes are 750 for daily, 751 for weekly and 752 for monthly; each
 			// handler skips the request if that view is already showing.
-			this.leaderboard_view_type = 750;
+			this.leaderboard_view_type = DataController.LEADERBOARD_DAILY;
 			DataController.GetLeaderboard(leaderboard_view_stage, leaderboard_view_type);
 
 			this.Leaderboard_btn_Daily.interactable = false;
@@ -1971,7 +1956,7 @@ public class StageController : MonoBehaviour
 		}
 		else
 		{
-			OpenZalverenLoginSignup(901);
+			OpenZalverenLoginSignup(DataController.LOGIN_TO_LEADERBOARD);
 		}
 	}
 	
@@ -1982,7 +1967,7 @@ public class StageController : MonoBehaviour
 		player.SetActive(true);
 		allObjects.SetActive(true);
 		
-		MenuController.Queue(this.Leaderboard_Main, 1004);
+		MenuController.Queue(this.Leaderboard_Main, MenuController.WINDOW_TYPE_CENTER_SHRINK);
 	}
 
 	//=====
@@ -2037,11 +2022,11 @@ public class StageController : MonoBehaviour
 	
 	private void LeaderboardDaily()
 	{
-		if (this.leaderboard_view_type != 750)
+		if (this.leaderboard_view_type != DataController.LEADERBOARD_DAILY)
 		{
 			this.WipeLeaderboard();
 			
-			this.leaderboard_view_type = 750;
+			this.leaderboard_view_type = DataController.LEADERBOARD_DAILY;
 			
 			this.Leaderboard_btn_Daily.interactable = false;
 			this.Leaderboard_btn_Weekly.interactable = true;
@@ -2057,11 +2042,11 @@ public class StageController : MonoBehaviour
 	
 	private void LeaderboardWeekly()
 	{
-		if (this.leaderboard_view_type != 751)
+		if (this.leaderboard_view_type != DataController.LEADERBOARD_WEEKLY)
 		{
 			this.WipeLeaderboard();
 			
-			this.leaderboard_view_type = 751;
+			this.leaderboard_view_type = DataController.LEADERBOARD_WEEKLY;
 			
 			this.Leaderboard_btn_Daily.interactable = true;
 			this.Leaderboard_btn_Weekly.interactable = false;
@@ -2077,11 +2062,11 @@ public class StageController : MonoBehaviour
 	
 	private void LeaderboardMonthly()
 	{
-		if (this.leaderboard_view_type != 752)
+		if (this.leaderboard_view_type != DataController.LEADERBOARD_MONTHLY)
 		{
 			this.WipeLeaderboard();
 			
-			this.leaderboard_view_type = 752;
+			this.leaderboard_view_type = DataController.LEADERBOARD_MONTHLY;
 			
 			this.Leaderboard_btn_Daily.interactable = true;
 			this.Leaderboard_btn_Weekly.interactable = true;
@@ -2102,7 +2087,7 @@ public class StageController : MonoBehaviour
 		this.ZalverenAccountMain.SetActive(true);
 		this.ZalverenAccountLoginSignupChoice.SetActive(true);
 
-		MenuController.Queue(this.ZalverenAccountMain, 1003, 0.4f);
+		MenuController.Queue(this.ZalverenAccountMain, MenuController.WINDOW_TYPE_CENTER_EXPAND, 0.4f);
 
 		this.ZalverenAccountLogin.SetActive(false);
 		this.ZalverenAccountSignup.SetActive(false);
@@ -2117,7 +2102,7 @@ public class StageController : MonoBehaviour
 		this.ZalverenAccountLogin.SetActive(false);
 		this.ZalverenAccountSignup.SetActive(false);
 
-		MenuController.Queue(this.ZalverenAccountMain, 1004, 0.2f);
+		MenuController.Queue(this.ZalverenAccountMain, MenuController.WINDOW_TYPE_CENTER_SHRINK, 0.2f);
 	}
 
 	//=====
@@ -2126,16 +2111,16 @@ public class StageController : MonoBehaviour
 	{
 		this.ZalverenAccountMain.SetActive(true);
 		
-		MenuController.Queue(this.ZalverenAccountLoginSignupChoice, 1004, 0.2f);
-		MenuController.Queue(this.ZalverenAccountLogin, 1003, 0.2f);
+		MenuController.Queue(this.ZalverenAccountLoginSignupChoice, MenuController.WINDOW_TYPE_CENTER_SHRINK, 0.2f);
+		MenuController.Queue(this.ZalverenAccountLogin, MenuController.WINDOW_TYPE_CENTER_EXPAND, 0.2f);
 	}
 
 	//=====
 
 	private void CloseZalverenLogin()
 	{
-		MenuController.Queue(this.ZalverenAccountLogin, 1004, 0.2f);
-		MenuController.Queue(this.ZalverenAccountLoginSignupChoice, 1003, 0.2f);
+		MenuController.Queue(this.ZalverenAccountLogin, MenuController.WINDOW_TYPE_CENTER_SHRINK, 0.2f);
+		MenuController.Queue(this.ZalverenAccountLoginSignupChoice, MenuController.WINDOW_TYPE_CENTER_EXPAND, 0.2f);
 	}
 
 	//=====
@@ -2144,16 +2129,16 @@ public class StageController : MonoBehaviour
 	{
 		DataController.ZalverenTokenObtainer();
 		
-		MenuController.Queue(this.ZalverenAccountLoginSignupChoice, 1004, 0.2f);
-		MenuController.Queue(this.ZalverenAccountSignup, 1003, 0.2f);
+		MenuController.Queue(this.ZalverenAccountLoginSignupChoice, MenuController.WINDOW_TYPE_CENTER_SHRINK, 0.2f);
+		MenuController.Queue(this.ZalverenAccountSignup, MenuController.WINDOW_TYPE_CENTER_EXPAND, 0.2f);
 	}
 
 	//=====
 
 	private void CloseZalverenSignup()
 	{
-		MenuController.Queue(this.ZalverenAccountSignup, 1004, 0.2f);
-		MenuController.Queue(this.ZalverenAccountLoginSignupChoice, 1003, 0.2f);
+		MenuController.Queue(this.ZalverenAccountSignup, MenuController.WINDOW_TYPE_CENTER_SHRINK, 0.2f);
+		MenuController.Queue(this.ZalverenAccountLoginSignupChoice, MenuController.WINDOW_TYPE_CENTER_EXPAND, 0.2f);
 	}
 
 	//=====
@@ -2172,31 +2157,31 @@ public class StageController : MonoBehaviour
 		// The fields are checked in order and only the first empty or mismatched one is reported.
 		if (this.ZalverenAccountSignup_textUsername.text == string.Empty)
 		{
-			RZ_Notification.Add(1001, "Please type in a Username.");
+			RZ_Notification.Add(DataController.NOTIFY_ERROR_CENTER, "Please type in a Username.");
 			return;
 		}
 		
 		if (this.ZalverenAccountSignup_textPassword.text == string.Empty)
 		{
-			RZ_Notification.Add(1001, "Please type in a Password.");
+			RZ_Notification.Add(DataController.NOTIFY_ERROR_CENTER, "Please type in a Password.");
 			return;
 		}
 		
 		if (this.ZalverenAccountSignup_textEmail.text == string.Empty)
 		{
-			RZ_Notification.Add(1001, "Please type in an Email address.");
+			RZ_Notification.Add(DataController.NOTIFY_ERROR_CENTER, "Please type in an Email address.");
 			return;
 		}
 		
 		if (this.ZalverenAccountSignup_textConfirmEmail.text == string.Empty)
 		{
-			RZ_Notification.Add(1001, "Please confirm your Email address.");
+			RZ_Notification.Add(DataController.NOTIFY_ERROR_CENTER, "Please confirm your Email address.");
 			return;
 		}
 		
 		if (!this.ZalverenAccountSignup_textEmail.text.Equals(this.ZalverenAccountSignup_textConfirmEmail.text))
 		{
-			RZ_Notification.Add(1001, "The email addresses do not match.");
+			RZ_Notification.Add(DataController.NOTIFY_ERROR_CENTER, "The email addresses do not match.");
 			return;
 		}
 		
@@ -2223,7 +2208,7 @@ public class StageController : MonoBehaviour
 	{
 		// The code 1002 asks the player to confirm. The actual logoff happens in
 		// ZalverenAccountLogoff.
-		RZ_Notification.Add(1002, "Local data will be removed and restored next time you login. Are you sure you want to log out? ");
+		RZ_Notification.Add(DataController.NOTIFY_YESNO_LOGOUT, "Local data will be removed and restored next time you login. Are you sure you want to log out? ");
 	}
 
 	//=====
@@ -2258,7 +2243,7 @@ public class StageController : MonoBehaviour
 		// This removes the locally stored gear key.
 		KeyValueStorage.DeleteKeyValue("store_key_gear");
 
-		RZ_Notification.Add(1000, "You have logged out of your account");
+		RZ_Notification.Add(DataController.NOTIFY_TEXT_TOP, "You have logged out of your account");
 	}
 	
 	//=====
@@ -2533,8 +2518,8 @@ public class StageController : MonoBehaviour
 					this.Menu.transform.position = this.Handler_menu_startPosition;
 	
 					this.GenderBender.SetActive(true);
-					this.btn_genderMale.gameObject.SetActive(DataController.Gender == 0);
-					this.btn_genderFemale.gameObject.SetActive(DataController.Gender == 1);
+					this.btn_genderMale.gameObject.SetActive(DataController.Gender == DataController.Gender_MALE);
+					this.btn_genderFemale.gameObject.SetActive(DataController.Gender == DataController.Gender_FEMALE);
 				}
 			}
 			else
@@ -2615,7 +2600,7 @@ public class StageController : MonoBehaviour
 				// Stars are split into three layers. Layer k gets a UV size of (k+1)*0.5 by (k+1),
 				// so layer 2 covers 1.5 by 3.
 				int starType = (i % 3);
-				this.bg_Stars_Offset[i] = new Rect( (float) 0.07f * starType, (float) 0.03f * starType, (float) (starType + 1) * 0.5f, (float) (starType + 1) * 1.0f );
+				this.bg_Stars_Offset[i] = new Rect( 0.07f * starType, 0.03f * starType, (float) (starType + 1) * 0.5f, (float) (starType + 1) * 1.0f );
 			}
 		}
 	}
@@ -2739,7 +2724,7 @@ public class StageController : MonoBehaviour
 				if (this.IntroGuide.activeInHierarchy)
 					return;
 
-				RZ_Notification.Add(1003, "Are you sure you want to exit Runzee?");
+				RZ_Notification.Add(DataController.NOTIFY_YESNO_EXITAPP, "Are you sure you want to exit Runzee?");
 			}
 		}
 	}

@@ -26,7 +26,7 @@ public class StampedeController : MonoBehaviour {
             // Random.value can return 1, so the index is held at 9: one of the pool slots 7 to 9.
             GameObject beast = objGen.cur_obstacles_pool[Mathf.Min((int)(Random.value * 3), 2) + 7].GetObject();
             beast.transform.position = pos;
-            beast.transform.rotation = Quaternion.Euler(0, side < 2? 180 : 0, 0);
+            beast.transform.rotation = Quaternion.Euler(0, side < ScrollToCamera.SCENE_RIGHT? 180 : 0, 0);
             beast.GetComponent<ScrollToCamera>().side = side;
             beast.SetActive(true);
             beast.layer = 15;

@@ -57,10 +57,10 @@ public class StarSmack : MonoBehaviour {
 		DataController.Server_Stars_Add(1);
 		TorvonoEngine.collectedStars++;
 		StatTracker.setStarsCaptured((StatTracker.getStarsCaptured()+1));
-		RZ_Notification.Add(1007, "x "+StoreInventory.GetItemBalance("id_currency_star").ToString());
+		RZ_Notification.Add(DataController.NOTIFY_COUNTER_STARS, "x "+StoreInventory.GetItemBalance("id_currency_star").ToString());
 
 		// With gear 2 equipped, charge is 60 plus 10 per unlock level, so level 3 gives 90.
-		DataController.BatteryCharge = DataController.GearEquipped == 2 ? 60f + 10f * DataController.GearUnlocked[2] : 60f;
+		DataController.BatteryCharge = DataController.GearEquipped == DataController.GEAR_BATTERY ? 60f + 10f * DataController.GearUnlocked[DataController.GEAR_BATTERY] : 60f;
 		if (DataController.CurrentSubLevel < 5) {
 			if (DataController.CurrentSubLevel == 1){
 				TorvonoEngine.curveStartTime = TorvonoEngine.gameTime;
@@ -88,7 +88,7 @@ public class StarSmack : MonoBehaviour {
 					else{
 						// The notice names the stage just unlocked.
 						int nextStageIndex = DataController.StagesUnlocked;
-						RZ_Notification.Add(1000, "Stage "+nextStageIndex.ToString() + " - "+DataController.StageLabels[nextStageIndex]+" is now unlocked!");
+						RZ_Notification.Add(DataController.NOTIFY_TEXT_TOP, "Stage "+nextStageIndex.ToString() + " - "+DataController.StageLabels[nextStageIndex]+" is now unlocked!");
 					}
 					DataController.SaveData();
 				}

@@ -102,31 +102,31 @@ public class StatTracker {
 	/// </summary>
 	public static void setAttemptedRunsOnStage(int stage, long val) { attemptedRunsOnStage[stage-1] = val;
 		long tempSum = 0;
-		for (int i = 0; i < 4; i++)
+		for (int i = 0; i < DataController.TOTAL_STAGES; i++)
 			tempSum += attemptedRunsOnStage[i];
 		attemptedRuns = tempSum;
 	}
 	public static void setDistanceRanOnStage(int stage, long val) { distanceRanOnStage[stage-1] = val;
 		long tempSum = 0;
-		for (int i = 0; i < 4; i++)
+		for (int i = 0; i < DataController.TOTAL_STAGES; i++)
 			tempSum += distanceRanOnStage[i];
 		distanceRan = tempSum;
 	}
 	public static void setSubStagesCompleted(int stage, int val) { subStagesCompleted[stage-1] = val;
 		long tempSum = 0;
-		for (int i = 0; i < 4; i++)
+		for (int i = 0; i < DataController.TOTAL_STAGES; i++)
 			tempSum += subStagesCompleted[i];
 		subStagesRan = tempSum;
 	}
 	public static void setObstaclesHitOnStage(int stage, long val) { obstaclesHitOnStage[stage-1] = val;
 		long tempSum = 0;
-		for (int i = 0; i < 4; i++)
+		for (int i = 0; i < DataController.TOTAL_STAGES; i++)
 			tempSum += obstaclesHitOnStage[i];
 		obstaclesHit = tempSum;
 	}
 	public static void setTimeInStage(int stage, long val) { timeInStage[stage-1] = val;
 		long tempSum = 0;
-		for (int i = 0; i < 4; i++)
+		for (int i = 0; i < DataController.TOTAL_STAGES; i++)
 			tempSum += timeInStage[i];
 		timeInGame = tempSum;
 	}
@@ -149,13 +149,13 @@ public class StatTracker {
 		obstaclesHit = statsJSON.optLong("obstaclesHit");
 		timeInGame = statsJSON.optLong("timeInGame");
 
-		attemptedRunsOnStage = new long[4];
-		distanceRanOnStage = new long[4];
-		subStagesCompleted = new int[4];
-		obstaclesHitOnStage = new long[4];
-		timeInStage = new long[4];
+		attemptedRunsOnStage = new long[DataController.TOTAL_STAGES];
+		distanceRanOnStage = new long[DataController.TOTAL_STAGES];
+		subStagesCompleted = new int[DataController.TOTAL_STAGES];
+		obstaclesHitOnStage = new long[DataController.TOTAL_STAGES];
+		timeInStage = new long[DataController.TOTAL_STAGES];
 
-		for (int i = 0; i < 4; i++) {
+		for (int i = 0; i < DataController.TOTAL_STAGES; i++) {
 			// The keys must match the ones written by ToJSON. Note that per-stage obstacles use
 			// "obstaclesHit_N", not "obstaclesHitOnStage_N".
 			attemptedRunsOnStage[i] = statsJSON.optLong("attemptedRunsOnStage_"+(i+1));
@@ -185,7 +185,7 @@ public class StatTracker {
 		statsJSON.put("obstaclesHit",obstaclesHit);
 		statsJSON.put("timeInGame",timeInGame);
 
-		for (int i = 0; i < 4; i++) {
+		for (int i = 0; i < DataController.TOTAL_STAGES; i++) {
 			statsJSON.put("attemptedRunsOnStage_"+(i+1), attemptedRunsOnStage[i]);
 			statsJSON.put("distanceRanOnStage_"+(i+1), distanceRanOnStage[i]);
 			statsJSON.put("subStagesCompleted_"+(i+1), subStagesCompleted[i]);

@@ -292,7 +292,7 @@ public class TorvonoEngine : MonoBehaviour
         BatteryLevel.value = 100.0f;
         DataController.BatteryCharge = 60.0f;
         // Each unlocked level of gear 2 adds 10 seconds of battery. For example, level 3 gives 90.
-        if (DataController.GearEquipped == 2) { DataController.BatteryCharge = 60.0f + (delayTimeBattery * DataController.GearUnlocked[2]); }
+        if (DataController.GearEquipped == DataController.GEAR_BATTERY) { DataController.BatteryCharge = 60.0f + (delayTimeBattery * DataController.GearUnlocked[DataController.GEAR_BATTERY]); }
 
 
         DataController.displayStageText = true;
@@ -419,8 +419,8 @@ public class TorvonoEngine : MonoBehaviour
         TorvonoEngine.canMove = true;
         TorvonoEngine.playerControl = player.GetComponent<PlayerController>();
 
-        player.transform.GetChild(0).gameObject.SetActive(DataController.Gender == 0);
-        player.transform.GetChild(1).gameObject.SetActive(DataController.Gender == 1);
+        player.transform.GetChild(0).gameObject.SetActive(DataController.Gender == DataController.Gender_MALE);
+        player.transform.GetChild(1).gameObject.SetActive(DataController.Gender == DataController.Gender_FEMALE);
         anim = player.transform.GetChild(DataController.Gender).GetComponent<Animator>();
 
         
@@ -547,7 +547,7 @@ public class TorvonoEngine : MonoBehaviour
 
     void StopRunning()
     {
-        RZ_Notification.Add(1004, "Are you sure you want to stop your run?");
+        RZ_Notification.Add(DataController.NOTIFY_YESNO_STOPRUN, "Are you sure you want to stop your run?");
     }
 
     void ReturnToMap()
@@ -628,7 +628,7 @@ public class TorvonoEngine : MonoBehaviour
 
         ContinueWithStar.SetActive(false);
         // The refill matches the starting charge, including the gear 2 bonus.
-        DataController.BatteryCharge = (DataController.GearEquipped == 2) ?  60.0f + (delayTimeBattery * DataController.GearUnlocked[2]) : 60.0f;
+        DataController.BatteryCharge = (DataController.GearEquipped == DataController.GEAR_BATTERY) ?  60.0f + (delayTimeBattery * DataController.GearUnlocked[DataController.GEAR_BATTERY]) : 60.0f;
         soundplayer.sfx_BatteryCharge.Play();
         TogglePause();
         StartBlast(player.transform, PlayerController.location);
@@ -647,7 +647,7 @@ public class TorvonoEngine : MonoBehaviour
                         ContinueWithStar.SetActive(true);
                         return;
                     }
-                    DataController.BatteryCharge = (DataController.GearEquipped == 2) ? 60.0f + (delayTimeBattery * DataController.GearUnlocked[2]) : 60.0f;
+                    DataController.BatteryCharge = (DataController.GearEquipped == DataController.GEAR_BATTERY) ? 60.0f + (delayTimeBattery * DataController.GearUnlocked[DataController.GEAR_BATTERY]) : 60.0f;
                     soundplayer.sfx_BatteryCharge.Play();
                     Cost_ToContinue = 1;
                     TogglePause();
@@ -690,11 +690,11 @@ public class TorvonoEngine : MonoBehaviour
 
         switch (endType)
         {
-            case 100:
+            case DataController.END_CONDITION_BATTERY:
                 EndText.text = "Your phone is out of power!";
                 break;
 
-            case 101:
+            case DataController.END_CONDITION_FINISH:
                 EndText.text = "You made it to the end! Great job!";
                 DataController.StageJustBeat = DataController.CurrentLevel;
 
@@ -712,11 +712,11 @@ public class TorvonoEngine : MonoBehaviour
                 }
                 break;
 
-            case 102:
+            case DataController.END_CONDITION_STOPRUN:
                 EndText.text = "You head back after an adventurous run.";
                 break;
 
-            case 103:
+            case DataController.END_CONDITION_PITFALL:
                 EndText.text = "You fell in a hole and had to call for help..";
                 break;
         }
@@ -911,12 +911,12 @@ public class TorvonoEngine : MonoBehaviour
                 unscaledGameTime += Time.unscaledDeltaTime;
 
                 float tempBat;
-                if (DataController.GearEquipped == 2)
+                if (DataController.GearEquipped == DataController.GEAR_BATTERY)
                 {
                     // Converts charge to a percentage of the gear-extended capacity. For example,
                     // with GearUnlocked[2] = 2 the capacity is 60 + 10*2 = 80, so a charge of 40
                     // reads as 50.
-                    tempBat = (100.0f / (60.0f + (delayTimeBattery * DataController.GearUnlocked[2])) * DataController.BatteryCharge);
+                    tempBat = (100.0f / (60.0f + (delayTimeBattery * DataController.GearUnlocked[DataController.GEAR_BATTERY])) * DataController.BatteryCharge);
                 }
                 else
                 {
@@ -952,7 +952,7 @@ public class TorvonoEngine : MonoBehaviour
                     }
                     else
                     {
-                        EndTheStage(100);
+                        EndTheStage(DataController.END_CONDITION_BATTERY);
                     }
                 }
 
@@ -1008,11 +1008,10 @@ public class TorvonoEngine : MonoBehaviour
                 {
                     Destroy(player);
                     DataController.BatteryCharge = 100.0f;
-                    EndTheStage(103);
+                    EndTheStage(DataController.END_CONDITION_PITFALL);
                 }
 
 
-                float modifiedOffset;
                 float curveDiff = 0.0f;
 
                 // Level 0 and the first sub-stage of every level keep a straight track (offset 0).
@@ -1039,9 +1038,7 @@ public class TorvonoEngine : MonoBehaviour
                     curveDiff = (curveValStart) + ratioTimeDiff * curveValRange;
                 }
 
-                modifiedOffset = curveDiff;
-
-                xOffset = modifiedOffset;
+                xOffset = curveDiff;
 
                 if (DataController.CurrentSubLevel > 1)
                 {
@@ -1072,7 +1069,7 @@ public class TorvonoEngine : MonoBehaviour
                 if (ContinueWithStar_img_Clock.fillAmount <= 0)
                 {
                     this.TogglePause();
-                    this.EndTheStage(100);
+                    this.EndTheStage(DataController.END_CONDITION_BATTERY);
                 }
             }
 
@@ -1143,13 +1140,13 @@ public class TorvonoEngine : MonoBehaviour
 
                     // Lanes are -1, 0 and 1, so a step past an edge is clamped rather than
                     // rejected.
-                    if (lane > 1)
+                    if (lane > PlayerController.RIGHT)
                     {
-                        lane = 1;
+                        lane = PlayerController.RIGHT;
                     }
-                    if (lane < -1)
+                    if (lane < PlayerController.LEFT)
                     {
-                        lane = -1;
+                        lane = PlayerController.LEFT;
                     }
                     AttemptLaneChange(lane);
                     buttonInputOK = false;
@@ -1186,15 +1183,15 @@ public class TorvonoEngine : MonoBehaviour
 
                     if (curX < screenThird)
                     {
-                        lane = -1;
+                        lane = PlayerController.LEFT;
                     }
                     else if (curX > (DataController.ScreenWidth - screenThird))
                     {
-                        lane = 1;
+                        lane = PlayerController.RIGHT;
                     }
                     else
                     {
-                        lane = 0;
+                        lane = PlayerController.CENTER;
                     }
 
 
@@ -1246,13 +1243,13 @@ public class TorvonoEngine : MonoBehaviour
                             {
                                 lane = PlayerController.location + ((dPos.x > 0) ? 1 : -1);
 
-                                if (lane > 1)
+                                if (lane > PlayerController.RIGHT)
                                 {
-                                    lane = 1;
+                                    lane = PlayerController.RIGHT;
                                 }
-                                if (lane < -1)
+                                if (lane < PlayerController.LEFT)
                                 {
-                                    lane = -1;
+                                    lane = PlayerController.LEFT;
                                 }
 
                                 AttemptLaneChange(lane);
@@ -1309,15 +1306,15 @@ public class TorvonoEngine : MonoBehaviour
 
                     if (curX < screenThird)
                     {
-                        lane = -1;
+                        lane = PlayerController.LEFT;
                     }
                     else if (curX > (DataController.ScreenWidth - screenThird))
                     {
-                        lane = 1;
+                        lane = PlayerController.RIGHT;
                     }
                     else
                     {
-                        lane = 0;
+                        lane = PlayerController.CENTER;
                     }
 
 
@@ -1378,7 +1375,7 @@ public class TorvonoEngine : MonoBehaviour
             //INFINITE JET PACK JUMP
             if (!PlayerController.onGround && !PlayerController.jetPackMode)
             {
-                if (DataController.GearEquipped == 0 && gravity.y < 0.0f)
+                if (DataController.GearEquipped == DataController.GEAR_JETSHOES && gravity.y < 0.0f)
                 {
                     // The glide starts only while falling, not after a spring jump, and at least
                     // 0.3 s after the jump. This keeps the rising part of a normal jump intact.
@@ -1418,10 +1415,9 @@ public class TorvonoEngine : MonoBehaviour
 
     private void TogglePause()
     {
-        bool tempVal = true;
         // XOR with true flips the flag. Every call toggles, so calls must come in matched pairs,
         // such as pause then resume.
-        DataController.isPaused ^= tempVal;
+        DataController.isPaused ^= true;
 
         DataController.SaveData();
 
@@ -1509,8 +1505,7 @@ public class TorvonoEngine : MonoBehaviour
 
     void ToggleOptionVibrate()
     {
-        bool tempVal = true;
-        DataController.VibrateOn ^= tempVal;
+        DataController.VibrateOn ^= true;
 
         if (DataController.VibrateOn)
         {
@@ -1521,8 +1516,7 @@ public class TorvonoEngine : MonoBehaviour
     }
     void ToggleOptionControl()
     {
-        bool tempVal = true;
-        DataController.ControlSwipe ^= tempVal;
+        DataController.ControlSwipe ^= true;
         // Standard maps to type 1 and expert to type 2. The guide array is indexed by type - 1.
         DataController.ControlType = DataController.ControlSwipe ? 1 : 2;
 
@@ -1535,23 +1529,20 @@ public class TorvonoEngine : MonoBehaviour
 
     void ToggleOptionMusic()
     {
-        bool tempVal = true;
-        DataController.MusicOn ^= tempVal; 
+        DataController.MusicOn ^= true; 
 
         btn_soundMusic.GetComponentInChildren<Text>().text = "Music: " + ((DataController.MusicOn) ? "<color=#00FF00>ON</color>" : "<color=red>OFF</color>");
     }
     void ToggleOptionSFX()
     {
-        bool tempVal = true;
-        DataController.SFXOn ^= tempVal;
+        DataController.SFXOn ^= true;
 
         btn_soundSFX.GetComponentInChildren<Text>().text = "Effects: " + ((DataController.SFXOn) ? "<color=#00FF00>ON</color>" : "<color=red>OFF</color>");
     }
 
     void ToggleOptionFPS()
     {
-        bool tempVal = true;
-        DataController.FPS_Counter ^= tempVal;
+        DataController.FPS_Counter ^= true;
 
         if (!DataController.FPS_Counter)
         {
@@ -1562,8 +1553,7 @@ public class TorvonoEngine : MonoBehaviour
     }
     void ToggleOptionFramerate()
     {
-        bool tempVal = true;
-        DataController.FPS_Fast ^= tempVal;
+        DataController.FPS_Fast ^= true;
 
         // Fast mode asks for up to 1000 fps. Battery saver caps the frame rate at 30.
         Application.targetFrameRate = (DataController.FPS_Fast) ? 1000 : 30;
@@ -1647,7 +1637,7 @@ public class TorvonoEngine : MonoBehaviour
         if (canMove)
         {
             // Lane changes in the air are only allowed in jet pack mode with gear 0 above level 1.
-            if (PlayerController.onGround || (PlayerController.jetPackMode && DataController.GearUnlocked[0] > 1))
+            if (PlayerController.onGround || (PlayerController.jetPackMode && DataController.GearUnlocked[DataController.GEAR_JETSHOES] > 1))
             {
                 if (PlayerController.location == lane)
                 {
@@ -1672,7 +1662,7 @@ public class TorvonoEngine : MonoBehaviour
     {
         if (canMove)
         {
-            if (PlayerController.onGround || (PlayerController.jetPackMode && DataController.GearUnlocked[0] > 1))
+            if (PlayerController.onGround || (PlayerController.jetPackMode && DataController.GearUnlocked[DataController.GEAR_JETSHOES] > 1))
             {
                 if (PlayerController.location == lane)
                 {
