@@ -42,7 +42,7 @@ namespace Host
 			return c;
 		}
 
-		// Fills the null inspector fields of c with placeholders (see CONTRACT: names FIELD / FIELD_i, parent by name prefix).
+		// Fills the null inspector fields of c with placeholders named FIELD / FIELD_i, parented by name prefix.
 		public static void Fill(Component c, Transform root, Dictionary<string, int> lengths = null)
 		{
 			List<FieldInfo> fields = new List<FieldInfo>();

@@ -61,7 +61,7 @@ public class AccountServer : IDisposable
 	}
 }
 
-// Jobs 9 and 10 through the host against the server stand-in.
+// Account and leaderboard through the host against the server stand-in.
 public class AccountTests : IClassFixture<AccountServer>
 {
 	readonly AccountServer server;
@@ -88,7 +88,7 @@ public class AccountTests : IClassFixture<AccountServer>
 	}
 
 	[Fact]
-	public void Job9_SignUpLogInStarsSyncAndLogOff()
+	public void SignUpLogInStarsSyncAndLogOff()
 	{
 		string name = "run" + Guid.NewGuid().ToString("N").Substring(0, 8);
 		string[] a = Screens(ToMap + "click btn_Menu\nclick btn_Login\nclick ZalverenAccountLogin_btnCancel\nclick ZalverenAccountChoice_Signup\n"
@@ -118,7 +118,7 @@ public class AccountTests : IClassFixture<AccountServer>
 	}
 
 	[Fact]
-	public void Job10_LeaderboardAndBestScoreAfterRun()
+	public void LeaderboardAndBestScoreAfterRun()
 	{
 		string name = "run" + Guid.NewGuid().ToString("N").Substring(0, 8), rival = "top" + name;
 		string token = server.NewUser(rival);
@@ -142,7 +142,7 @@ public class AccountTests : IClassFixture<AccountServer>
 	}
 
 	[Fact]
-	public void Job10_LeaderboardOpenedAgainShowsTheFirstStage()
+	public void LeaderboardOpenedAgainShowsTheFirstStage()
 	{
 		string prefs = HostRun.TempPrefs();
 		File.WriteAllText(prefs, "{ \"HasData\": 1, \"Gender\": 0, \"CompletedIntro\": 1, \"ControlType\": 1, \"soomla.kv.ZalverenToken\": \""

@@ -7,7 +7,7 @@ using Soomla.Store;
 using UnityEngine;
 using Xunit;
 
-// Jobs 12-19, the run: the host started as a player starts it, from the stage map's play button (GameMain scene),
+// The run: the host started as a player starts it, from the stage map's play button (GameMain scene),
 // stepped by the host's own loop. With a fixed seed the runs repeat exactly.
 public class RunTests
 {
@@ -32,7 +32,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void Job12_RunStartsWithControlChoiceStageLabelScoreAndBattery()
+	public void RunStartsWithControlChoiceStageLabelScoreAndBattery()
 	{
 		string[] s = Screens(HostRun.Run("wait 1\nclick title_btn_continue\nclick btn_Female\nwait 1\nclick playButton\nwait 1\nshow\n"
 			+ "click ChooseControls_btn_Standard\nshow\nclick ChooseControls_btn_Choose\nwait 3\nshow"));
@@ -48,7 +48,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void Job14_PinsScoreAndTheStarGivesAStarAndTheNextSubLevel()
+	public void PinsScoreAndTheStarGivesAStarAndTheNextSubLevel()
 	{
 		// Holding jump, the runner hops over most obstacles and reaches the star at the end of sub-level 1.
 		string[] s = Screens(HostRun.Run(Play + "axis Vertical 1\nwait 30\nshow\nwait 110\n" + Repeat("wait 3\nshow\n", 30), HostRun.Save()));
@@ -60,7 +60,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void Job15_ObstaclesSmackTheRunnerAndAPitEndsTheRun()
+	public void ObstaclesSmackTheRunnerAndAPitEndsTheRun()
 	{
 		string o = HostRun.Run(Play + "axis Vertical 1\nwait 300\nshow", HostRun.Save());
 		string[] s = Screens(o);
@@ -70,7 +70,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void Job16_EmptyBatteryOffersAContinueThatRunsOutAfterFiveSeconds()
+	public void EmptyBatteryOffersAContinueThatRunsOutAfterFiveSeconds()
 	{
 		// In the left lane the runner misses the batteries of the center lane; it drains in about 120 s. The screen is
 		// listed every second from 110 s on; the offer stays 5 s.
@@ -84,7 +84,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void Job16_WatchingTheAdRefillsTheBattery()
+	public void WatchingTheAdRefillsTheBattery()
 	{
 		string o = HostRun.Run(Play + "wait 4\naxis Horizontal -1\naxis Horizontal 0\nwait 110\n" + Repeat("click ContinueWithAd_btn_WatchAd\n", 16)
 			+ "show", HostRun.Save());
@@ -95,7 +95,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void Job17_PauseMenuOptionsStopRunEndScreensRetryAndBackToMap()
+	public void PauseMenuOptionsStopRunEndScreensRetryAndBackToMap()
 	{
 		string[] s = Screens(HostRun.Run(Play + "wait 2\nclick btn_Menu\nshow\nclick btn_Options\nclick btn_OptGame\nshow\nclick btn_gameVibrate\nshow\n"
 			+ "click btn_gameBack\nclick btn_OptBack\nclick btn_Resume\nshow\nkey Escape\nshow\nclick btn_Resume\nsuspend\nshow\n"
@@ -123,7 +123,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void Job17_RetryAfterAPitFallStartsANewRun()
+	public void RetryAfterAPitFallStartsANewRun()
 	{
 		string o = HostRun.Run(Play + "axis Vertical 1\nwait 300\naxis Vertical 0\nclick btn_EndFirstNext\nclick EndRetry\nwait 1\nshow\nwait 10\nshow", HostRun.Save());
 		string[] s = Screens(o);
@@ -134,7 +134,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void Job18_LifetimeStatsAreKeptAndSaved()
+	public void LifetimeStatsAreKeptAndSaved()
 	{
 		string prefs = HostRun.Save();
 		string o = HostRun.Run(Play + "wait 30\nclick btn_Menu\nclick btn_ExitToMap\nwait 4\nclick Button_YES\nwait 3\nclick btn_EndFirstNext\nclick EndBackToMap\n"
@@ -153,7 +153,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void Job19_DebugAdButtonShowsTheVideoAndLogsTheResult()
+	public void DebugAdButtonShowsTheVideoAndLogsTheResult()
 	{
 		string o = HostRun.Run("wait 1\ngui Show Ad\nwait 1");
 		Assert.DoesNotContain("Exception", o);
@@ -448,7 +448,7 @@ public class RunRuleTests
 	}
 
 	[Fact]
-	public void Job13_KeysSwipesTapsJumpAndGlide()
+	public void KeysSwipesTapsJumpAndGlide()
 	{
 		NewRun();
 		EmptyTrack();

@@ -2,8 +2,9 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Jobs 1-8, 11 and the no-server parts of 9 and 10, run through the host: the Title and LevelSelect scenes
-// stepped frame by frame by the host's own loop, as a player starts the game.
+// The title, stage map, menus, star shop, back key and the no-server account and leaderboard paths, run
+// through the host: the Title and LevelSelect scenes stepped frame by frame by the host's own loop, as a
+// player starts the game.
 public class TitleAndMapTests
 {
 	// From the title to the stage map with a save of a returning player.
@@ -15,7 +16,7 @@ public class TitleAndMapTests
 	}
 
 	[Fact]
-	public void Job1_TitleLoadsAndTapToPlayContinues()
+	public void TitleLoadsAndTapToPlayContinues()
 	{
 		string o = HostRun.Run("wait 1\nshow\nclick title_btn_continue\nshow");
 		Clean(o);
@@ -26,7 +27,7 @@ public class TitleAndMapTests
 	}
 
 	[Fact]
-	public void Job2_GenderChoiceIsRemembered()
+	public void GenderChoiceIsRemembered()
 	{
 		string prefs = HostRun.TempPrefs();
 		string first = HostRun.Run("wait 1\nclick title_btn_continue\nclick btn_Female\nwait 1\nshow", prefs);
@@ -39,7 +40,7 @@ public class TitleAndMapTests
 	}
 
 	[Fact]
-	public void Job3_IntroGuideSixStepsThenAccountPrompt()
+	public void IntroGuideSixStepsThenAccountPrompt()
 	{
 		string prefs = HostRun.TempPrefs();
 		string o = HostRun.Run("click title_btn_continue\nclick btn_Male\nwait 1\nshow\nclick IntroGuide_btn_Next\nshow\nclick IntroGuide_btn_Next\n"
@@ -57,7 +58,7 @@ public class TitleAndMapTests
 	}
 
 	[Fact]
-	public void Job4_MapMovesBetweenUnlockedStagesOnly()
+	public void MapMovesBetweenUnlockedStagesOnly()
 	{
 		string locked = HostRun.Run(ToMap + "click Move_UP\nshow", HostRun.Save(stages: 1));
 		Assert.Contains("no active object named Move_UP", locked);
@@ -72,7 +73,7 @@ public class TitleAndMapTests
 	}
 
 	[Fact]
-	public void Job4_MapMovesToAndFromTheFifthStage()
+	public void MapMovesToAndFromTheFifthStage()
 	{
 		string o = HostRun.Run(ToMap + "click Move_UP\nwait 6\nclick Move_UP\nwait 6\nclick Move_UP\nwait 6\nclick Move_UP\nwait 6\nshow\n"
 			+ "click Move_DOWN\nwait 6\nshow", HostRun.Save(stages: 5));
@@ -83,7 +84,7 @@ public class TitleAndMapTests
 	}
 
 	[Fact]
-	public void Job6_ShopWorksAfterARunStartedWhileItsScreenAnimated()
+	public void ShopWorksAfterARunStartedWhileItsScreenAnimated()
 	{
 		string o = HostRun.Run(ToMap + "click btn_Shortcut_Costumes\nwait 2\nkey Escape\nclick playButton\nwait 3\nclick btn_Menu\nclick btn_ExitToMap\n"
 			+ "click Button_YES\nwait 2\nclick btn_EndFirstNext\nclick EndBackToMap\nwait 2\nclick btn_Shortcut_Gear\nwait 2\nclick btn_starshopBack\n"
@@ -94,7 +95,7 @@ public class TitleAndMapTests
 	}
 
 	[Fact]
-	public void Job5_MenuStatsCreditsAndOptionsKept()
+	public void MenuStatsCreditsAndOptionsKept()
 	{
 		string prefs = HostRun.Save();
 		string o = HostRun.Run(ToMap + "click btn_Menu\nclick btn_Stats\nshow\nclick btn_statsBack\nclick btn_Credits\nclick btn_creditsMusicURL\n"
@@ -114,7 +115,7 @@ public class TitleAndMapTests
 	}
 
 	[Fact]
-	public void Job5_GenderSwitchInMenu()
+	public void GenderSwitchInMenu()
 	{
 		string prefs = HostRun.Save();
 		string o = HostRun.Run(ToMap + "click btn_Menu\nshow\nclick btn_genderMale\nshow", prefs);
@@ -126,7 +127,7 @@ public class TitleAndMapTests
 	}
 
 	[Fact]
-	public void Job6_GearNeedsStarsThenBuysEquipsUpgrades()
+	public void GearNeedsStarsThenBuysEquipsUpgrades()
 	{
 		string poor = HostRun.Run(ToMap + "click btn_Shortcut_Gear\nclick StarShop_Gear_BTN_GearItem_1\nclick StarShop_Gear_BTN_BuyGear\nshow", HostRun.Save(stars: 0));
 		Assert.Contains("text text: Sorry, you do not have enough Stars.", poor);
@@ -144,7 +145,7 @@ public class TitleAndMapTests
 	}
 
 	[Fact]
-	public void Job7_CostumePreviewBuyAndEquipSwitchesGender()
+	public void CostumePreviewBuyAndEquipSwitchesGender()
 	{
 		string poor = HostRun.Run(ToMap + "click btn_Shortcut_Costumes\nclick StarShop_Costume_BTN_PlayerCostumeMale_1\nclick StarShop_Costume_BTN_BuyCostume\nshow", HostRun.Save(stars: 0));
 		Assert.Contains("text text: You do not have enough Stars to purchase this Costume.", poor);
@@ -160,7 +161,7 @@ public class TitleAndMapTests
 	}
 
 	[Fact]
-	public void Job8_RealMoneyItemsGrantNothingAndRestoreReports()
+	public void RealMoneyItemsGrantNothingAndRestoreReports()
 	{
 		string prefs = HostRun.Save(stars: 5);
 		string o = HostRun.Run(ToMap + "click btn_Menu\nclick btn_StarShop\nclick StarShop_btn_BuyMore\nclick StarShop_StarPurchase_BTN_BuyStars50\n"
@@ -178,7 +179,7 @@ public class TitleAndMapTests
 	}
 
 	[Fact]
-	public void Job9_LoginWithoutServerFailsAndSignupChecksFields()
+	public void LoginWithoutServerFailsAndSignupChecksFields()
 	{
 		string o = HostRun.Run(ToMap + "click btn_Menu\nclick btn_Login\ntype ZalverenAccountLogin_InputUsername runner\n"
 			+ "type ZalverenAccountLogin_InputPassword secret\nclick ZalverenAccountLogin_btnLogin\nwait 1\nshow\nclick Button\n"
@@ -194,7 +195,7 @@ public class TitleAndMapTests
 	}
 
 	[Fact]
-	public void Job10_LeaderboardWithoutLoginOpensAccountPrompt()
+	public void LeaderboardWithoutLoginOpensAccountPrompt()
 	{
 		string o = HostRun.Run(ToMap + "click btn_Menu\nclick btn_Leaderboard\nshow", HostRun.Save());
 		Clean(o);
@@ -203,7 +204,7 @@ public class TitleAndMapTests
 	}
 
 	[Fact]
-	public void Job11_BackKeyClosesPanelsThenAsksToExit()
+	public void BackKeyClosesPanelsThenAsksToExit()
 	{
 		string o = HostRun.Run(ToMap + "click btn_Menu\nclick btn_Options\nkey Escape\nshow\nkey Escape\nwait 1\nkey Escape\nshow\nclick Button_YES\nshow", HostRun.Save());
 		Clean(o);
@@ -221,7 +222,7 @@ public class TitleAndMapTests
 public class CostumeRotateTests
 {
 	[Fact]
-	public void Job7_RotateButtonTurnsPreviewWhileHeld()
+	public void RotateButtonTurnsPreviewWhileHeld()
 	{
 		string prefs = HostRun.TempPrefs();
 		File.WriteAllText(prefs, "{ \"HasData\": 1, \"Gender\": 0, \"CompletedIntro\": 1 }");
