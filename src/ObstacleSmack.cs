@@ -9,7 +9,7 @@ using UnityEngine.Analytics;
 public class ObstacleSmack : MonoBehaviour
 {
 	/// <summary>
-	/// Burst ids also index ParticleExploder and ParticleMonkey, so they must stay within 0 to 5
+	/// Burst ids also index ParticleExploder and ParticleBursts, so they must stay within 0 to 5
 	/// and match the find order in Start.
 	/// </summary>
 	public const int BURST_ROCK = 0;
@@ -43,7 +43,7 @@ public class ObstacleSmack : MonoBehaviour
 	private AudioSource soundEffect;
 	
 	private static GameObject[] ParticleExploder;
-	private static ParticleSystem[] ParticleMonkey;
+	private static ParticleSystem[] ParticleBursts;
 	
 	private static SoundPlayer soundplayer;
 	
@@ -75,25 +75,25 @@ public class ObstacleSmack : MonoBehaviour
 		if (ParticleExploder == null || ParticleExploder[0] == null)
 		{
 			ParticleExploder = new GameObject[6];
-			ParticleMonkey = new ParticleSystem[6];
+			ParticleBursts = new ParticleSystem[6];
 			
 			ParticleExploder[0] = GameObject.Find ("SmackRock");
-			ParticleMonkey[0] = ParticleExploder[0].GetComponent<ParticleSystem>();
+			ParticleBursts[0] = ParticleExploder[0].GetComponent<ParticleSystem>();
 			
 			ParticleExploder[1] = GameObject.Find ("SmackPlant");
-			ParticleMonkey[1] = ParticleExploder[1].GetComponent<ParticleSystem>();
+			ParticleBursts[1] = ParticleExploder[1].GetComponent<ParticleSystem>();
 			
 			ParticleExploder[2] = GameObject.Find ("SmackWood");
-			ParticleMonkey[2] = ParticleExploder[2].GetComponent<ParticleSystem>();
+			ParticleBursts[2] = ParticleExploder[2].GetComponent<ParticleSystem>();
 			
 			ParticleExploder[3] = GameObject.Find ("SmackStraw");
-			ParticleMonkey[3] = ParticleExploder[3].GetComponent<ParticleSystem>();
+			ParticleBursts[3] = ParticleExploder[3].GetComponent<ParticleSystem>();
 			
 			ParticleExploder[4] = GameObject.Find ("SmackPoop");
-			ParticleMonkey[4] = ParticleExploder[4].GetComponent<ParticleSystem>();
+			ParticleBursts[4] = ParticleExploder[4].GetComponent<ParticleSystem>();
 			
 			ParticleExploder[5] = GameObject.Find ("SmackSnow");
-			ParticleMonkey[5] = ParticleExploder[5].GetComponent<ParticleSystem>();
+			ParticleBursts[5] = ParticleExploder[5].GetComponent<ParticleSystem>();
 		}
 		
 		if (ParticleBurstUse != null)
@@ -297,9 +297,9 @@ public class ObstacleSmack : MonoBehaviour
 			{
 				ParticleExploder[g].transform.position = tempv;
 				
-				if (ParticleMonkey[g] != null)
+				if (ParticleBursts[g] != null)
 				{
-					ParticleMonkey[g].Play ();
+					ParticleBursts[g].Play ();
 				}
 			}
 		}

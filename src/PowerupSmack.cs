@@ -12,7 +12,7 @@ public class PowerupSmack : MonoBehaviour
 	private SoundPlayer soundplayer;
 	private GameObject shadow;
 	
-	private GameObject particleMonkey;
+	private GameObject particleOBJ;
 	private ParticleSystem particleBurst;
 	
 	private static TorvonoEngine zEngine;
@@ -41,8 +41,8 @@ public class PowerupSmack : MonoBehaviour
 		// battery particles.
 		if (powerupType <= POWERUP_BATTERY_LARGE)
 		{
-			particleMonkey = GameObject.Find("ParticleBattery");
-			particleBurst = particleMonkey.GetComponent<ParticleSystem>();
+			particleOBJ = GameObject.Find("ParticleBattery");
+			particleBurst = particleOBJ.GetComponent<ParticleSystem>();
 		}
 	}
 	
@@ -81,7 +81,7 @@ public class PowerupSmack : MonoBehaviour
 				
 				Vector3 tempv = gameObject.transform.position;
 				tempv.z -= 1f;
-				particleMonkey.transform.position = tempv;
+				particleOBJ.transform.position = tempv;
 				particleBurst.Play ();
 			}
 		}

@@ -201,16 +201,16 @@ public class SceneBlockRenderer : MonoBehaviour {
 
     void BuildTextureData() {
         // Atlas is a 4x4 grid of 0.25 cells; the 1/2048 inset stops sampling from spilling into
-        // neighbouring cells. Example: cell (row 1, col 0) spans u 0.2505..0.4995.
+        // neighbouring cells. Example: cell (row 0, col 1) spans u 0.2505..0.4995.
         texData = new Vector2[total_textures * 4];
         float offset = 1f / 2048f;
-        for (int col = 0; col < 4; col++) {
-            for (int row = 0; row < 4; row++) {
-                int texIndex = (col * 4 + row) * 4;
-                texData[texIndex] = new Vector2(row * tex_ScaleX + offset, col * tex_ScaleY + offset);
-                texData[texIndex + 1] = new Vector2(row * tex_ScaleX + tex_ScaleX - offset, col * tex_ScaleY + offset);
-                texData[texIndex + 2] = new Vector2(row * tex_ScaleX + offset, col * tex_ScaleY + tex_ScaleY - offset);
-                texData[texIndex + 3] = new Vector2(row * tex_ScaleX + tex_ScaleX - offset, col * tex_ScaleY + tex_ScaleY - offset);
+        for (int row = 0; row < 4; row++) {
+            for (int col = 0; col < 4; col++) {
+                int texIndex = (row * 4 + col) * 4;
+                texData[texIndex] = new Vector2(col * tex_ScaleX + offset, row * tex_ScaleY + offset);
+                texData[texIndex + 1] = new Vector2(col * tex_ScaleX + tex_ScaleX - offset, row * tex_ScaleY + offset);
+                texData[texIndex + 2] = new Vector2(col * tex_ScaleX + offset, row * tex_ScaleY + tex_ScaleY - offset);
+                texData[texIndex + 3] = new Vector2(col * tex_ScaleX + tex_ScaleX - offset, row * tex_ScaleY + tex_ScaleY - offset);
             }
         }
     }

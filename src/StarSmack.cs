@@ -7,15 +7,15 @@ using Soomla.Store;
 public class StarSmack : MonoBehaviour {
 	SoundPlayer soundplayer;
 	GameObject shadow;
-	static GameObject particleMonkey;
+	static GameObject particleOBJ;
 	static ParticleSystem particleBurst;
 	static TorvonoEngine zEngine;
 	// Use this for initialization
 	void Start () {
 			soundplayer = GameObject.Find ("Audio").GetComponent<SoundPlayer> ();
 
-			particleMonkey = GameObject.Find ("ParticleStar");
-			particleBurst = particleMonkey.GetComponent<ParticleSystem>();
+			particleOBJ = GameObject.Find ("ParticleStar");
+			particleBurst = particleOBJ.GetComponent<ParticleSystem>();
 			zEngine = GameObject.Find("TorvonoEngine").GetComponent<TorvonoEngine>();
 	}
 	void OnEnable(){
@@ -51,7 +51,7 @@ public class StarSmack : MonoBehaviour {
 		Vector3 particleLocation = gameObject.transform.position;
 		// Burst is placed one unit nearer on z than the star.
 		particleLocation.z--;
-		particleMonkey.transform.position=particleLocation;
+		particleOBJ.transform.position=particleLocation;
 		particleBurst.Play();
 		StoreInventory.GiveItem ("id_currency_star", 1);
 		DataController.Server_Stars_Add(1);
